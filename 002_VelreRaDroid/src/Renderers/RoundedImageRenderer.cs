@@ -6,6 +6,7 @@ using Xamarin.Forms.Platform.Android;
 using VelreRa.Droid.Renderers;
 using View = Android.Views.View;
 using Android.OS;
+[assembly: ExportRenderer(typeof(VelreRa.Controls.RoundedImage), typeof(RoundedImageRenderer))]
 
 namespace VelreRa.Droid.Renderers
 {

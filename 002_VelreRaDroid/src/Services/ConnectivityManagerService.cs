@@ -1,8 +1,8 @@
-using Xamarin.Essentials;
 using VelreRa.DependencyServices;
 using VelreRa.Helpers;
 using Xamarin.Forms;
 using Android.Net;
+[assembly: Xamarin.Forms.Dependency(typeof(VelreRa.Droid.Services.ConnectivityManagerService))]
 
 
 namespace VelreRa.Droid.Services

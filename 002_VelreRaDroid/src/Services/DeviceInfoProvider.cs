@@ -3,15 +3,14 @@ using Android;
 using Android.Telephony;
 using Android.OS;
 using Android.Content;
-using Android.Util;
 using VelreRa.DependencyServices;
 using VelreRa.Models;
 using VelreRa.Helpers;
 using Android.App;
 using Java.Lang;
-using User = VelreRa.Models.User;
 using Application = Android.App.Application;
 using Java.Util;
+[assembly: Xamarin.Forms.Dependency(typeof(VelreRa.Droid.Services.DeviceInfoProvider))]
 
 namespace VelreRa.Droid.Services
 {

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.App;
 using VelreRa.DependencyServices;
 using VelreRa.Models;
+[assembly: Xamarin.Forms.Dependency(typeof(VelreRa.Droid.Services.ExtendedActionSheetService))]
 
 namespace VelreRa.Droid.Services
 {

@@ -5,6 +5,7 @@ using VelreRa.DependencyServices;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using Android.OS;
+[assembly: Xamarin.Forms.Dependency(typeof(VelreRa.Droid.Services.GeolocationService))]
 
 namespace VelreRa.Droid.Services
 {

@@ -4,6 +4,7 @@ using Android.Telephony;
 using Xamarin.Forms;
 using VelreRa.DependencyServices;
 using Device = Xamarin.Forms.Device;
+[assembly: Xamarin.Forms.Dependency(typeof(VelreRa.Droid.Services.ServiceImei))]
 
 namespace VelreRa.Droid.Services
 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using VelreRa.DependencyServices;
+[assembly: Xamarin.Forms.Dependency(typeof(VelreRa.Droid.Services.SqliteService))]
 
 namespace VelreRa.Droid.Services
 {

@@ -4,8 +4,8 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Runtime;
 using Android.Views;
-using Android.Widget;
 using Android.OS;
+[assembly: Xamarin.Forms.Dependency(typeof(VelreRa.Droid.Services.Version_Android))]
 
 namespace VelreRa.Droid.Services
 {

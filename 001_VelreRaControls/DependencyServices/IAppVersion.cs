@@ -1,0 +1,8 @@
+namespace VelreRa.DependencyServices
+{
+    public interface IAppVersion
+    {
+        string GetVersion();
+        int GetBuild();
+    }
+}

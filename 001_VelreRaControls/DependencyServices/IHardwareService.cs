@@ -1,0 +1,7 @@
+namespace VelreRa.DependencyServices
+{
+    public interface IHardwareService
+    {
+        void DisableBackButton(bool disable);
+    }
+}

@@ -1,0 +1,7 @@
+namespace VelreRa.DependencyServices
+{
+    public interface ISqlLite
+    {
+        SQLite.SQLiteConnection GetConnection();
+    }
+}

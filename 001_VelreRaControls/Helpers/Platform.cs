@@ -1,0 +1,7 @@
+namespace VelreRa.Helpers
+{
+    public enum Platform
+    {
+        Android
+    }
+}
