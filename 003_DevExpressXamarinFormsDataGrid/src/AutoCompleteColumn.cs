@@ -1,11 +1,8 @@
-using DevExpress.Data;
 using DevExpress.XamarinForms.Core.Internal;
 using DevExpress.XamarinForms.Editors;
 using DevExpress.Utils.Serializing;
 using System;
 using ComponentModel = System.ComponentModel;
-using Resources = DevExpress.XamarinForms.DataGrid.Resources.CommonResources;
-using DevExpress.Mobile.Core;
 using System.Linq.Expressions;
 using Xamarin.Forms;
 

@@ -1,12 +1,9 @@
-using DevExpress.Data;
-using DevExpress.Utils;
 using DevExpress.Utils.Serializing;
 using DevExpress.Utils.Serializing.Helpers;
 using DevExpress.XamarinForms.Core;
 using DevExpress.XamarinForms.Core.Filtering;
 using DevExpress.XamarinForms.Core.Filtering.Helpers;
 using DevExpress.XamarinForms.Core.Internal;
-using DevExpress.XamarinForms.DataGrid.Helpers;
 using DevExpress.XamarinForms.DataGrid.Internal;
 using DevExpress.XamarinForms.DataGrid.Localization;
 using System;

@@ -1,6 +1,4 @@
 using DevExpress.XamarinForms.Core;
-using DevExpress.Data;
-using DevExpress.XamarinForms.Core.Native;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,21 +6,10 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using DevExpress.XamarinForms.DataGrid.Internal;
-using DevExpress.XamarinForms.DataGrid.Model;
-using Native = DevExpress.XamarinForms.Core.Native;
 using DevExpress.XamarinForms.Core.Internal;
-using DevExpress.XamarinForms.DataGrid.Themes;
-using DevExpress.XamarinForms.DataGrid.Themes.OS;
-using DevExpress.XamarinForms.DataGrid.Customization.Internal;
-using DevExpress.XamarinForms.Editors;
 using DevExpress.Utils.Serializing;
 using Xamarin.Forms.Internals;
 using DevExpress.Utils.Serializing.Helpers;
-using DevExpress.Utils.Serializing.Layout;
-using CommonResources = global::DevExpress.XamarinForms.Core.Resources.CommonResources;
-using DevExpress.Mobile.Core;
-using DevExpress.XamarinForms.DataGrid.Extensions;
-using DevExpress.XamarinForms.DataGrid.Model.Color;
 
 namespace DevExpress.XamarinForms.DataGrid {
 	public partial class DataGridView : View, ICustomCellTextProvider, IGridDataProvider, ICellDataProvider, IXtraSerializableLayoutEx, IXtraSupportDeserializeCollection, IStyledElement {

@@ -1,11 +1,8 @@
 namespace DevExpress.XamarinForms.DataGrid {
     using System;
     using System.Collections.Generic;
-    using System.Data;
     using System.Linq;
     using System.Windows.Input;
-    using DevExpress.Data.Filtering;
-    using DevExpress.Data.Filtering.Helpers;
     using DevExpress.Utils.Serializing.Helpers;
     using DevExpress.XamarinForms.Core;
     using DevExpress.XamarinForms.Core.Internal;
@@ -479,15 +476,14 @@ namespace DevExpress.XamarinForms.DataGrid {
             });
         }
         public void MoveItem(int fromRowHandle, int toRowHandle, System.Action completion) {
-            if(fromRowHandle == toRowHandle || areRowsMoving || IsGroupRow(fromRowHandle) || IsGroupRow(toRowHandle) ||
-                !CanDropRowCore(fromRowHandle, toRowHandle)) return;
+            if(fromRowHandle == toRowHandle || areRowsMoving || IsGroupRow(fromRowHandle) || IsGroupRow(toRowHandle)) return;
             var fromVisibleIndex = GetVisibleIndexByRowHandle(fromRowHandle);
             var toVisibleIndex = GetVisibleIndexByRowHandle(toRowHandle);
-            if(fromVisibleIndex == -1 || toVisibleIndex == -1) return;
+            if(fromVisibleIndex == -1 || toVisibleIndex == -1 || !CanDropRowCore(fromVisibleIndex, toVisibleIndex)) return;
             // areRowsMoving blocks overlapping moves until the animation callback clears it.
             areRowsMoving = true;
             GridView.MoveRow(fromVisibleIndex, toVisibleIndex, () => {
-                MoveRowCore(fromVisibleIndex, toVisibleIndex);
+                MoveRowCore(fromRowHandle, toRowHandle);
                 areRowsMoving = false;
                 completion?.Invoke();
             });

@@ -1,4 +1,3 @@
-using DevExpress.XamarinForms.DataGrid.Model;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using DevExpress.XamarinForms.Core.Filtering;
+
+namespace DevExpress.XamarinForms.DataGrid.Internal {
+	/// <summary>
+	/// The grid's filter state: the user's criteria (FilterExpression) And-ed with the columns'
+	/// auto-filter criteria gives ActualFilterExpression; IsActive while any criterion is present.
+	/// </summary>
+	public partial class GridFilter : INotifyPropertyChanged {
+		readonly GridColumnCollection columns;
+		CriteriaOperator filterExpression;
+		bool subscribed, lockAutoFilter;
+		public event PropertyChangedEventHandler PropertyChanged;
+		public GridFilter(GridColumnCollection columns) {
+			this.columns = columns;
+			SubscribeColumnsEvents();
+		}
+		public CriteriaOperator FilterExpression {
+			get { return filterExpression; }
+			set {
+				if(Text(filterExpression) == Text(value))
+					return;
+				filterExpression = value;
+				Update(nameof(FilterExpression));
+			}
+		}
+		public CriteriaOperator ActualFilterExpression { get; private set; }
+		public bool IsActive { get; private set; }
+		/// <summary>
+		/// Drops the user's criteria and every column's auto-filter value, then reports once.
+		/// </summary>
+		public void ClearFilter() {
+			lockAutoFilter = true;
+			try {
+				foreach(var column in columns)
+					column.AutoFilterValue = null;
+			}
+			finally {
+				lockAutoFilter = false;
+			}
+			filterExpression = null;
+			Update(nameof(FilterExpression));
+		}
+		public void UpdateAutoFilter(GridColumn column) {
+			if(!lockAutoFilter)
+				Update(null);
+		}
+		/// <summary>
+		/// Recomputes ActualFilterExpression. The named property is always reported; without a name,
+		/// ActualFilterExpression is reported only when it changed. IsActive follows.
+		/// </summary>
+		void Update(string propertyName) {
+			var criteria = new List<CriteriaOperator>();
+			if(!ReferenceEquals(filterExpression, null))
+				criteria.Add(filterExpression);
+			foreach(var column in columns) {
+				var autoFilter = column.GetAutoFilterCriteria();
+				if(!ReferenceEquals(autoFilter, null))
+					criteria.Add(autoFilter);
+			}
+			var oldText = Text(ActualFilterExpression);
+			ActualFilterExpression = criteria.Count == 0 ? null : CriteriaOperator.And(criteria);
+			if(propertyName == null && oldText != Text(ActualFilterExpression))
+				propertyName = nameof(ActualFilterExpression);
+			bool wasActive = IsActive;
+			IsActive = !ReferenceEquals(ActualFilterExpression, null);
+			if(propertyName != null)
+				OnPropertyChanged(propertyName);
+			if(IsActive != wasActive)
+				OnPropertyChanged(nameof(IsActive));
+		}
+		static string Text(CriteriaOperator criteria) {
+			return ReferenceEquals(criteria, null) ? null : criteria.ToString();
+		}
+		void OnPropertyChanged(string propertyName) {
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+		}
+		public void SubscribeColumnsEvents() {
+			if(subscribed)
+				return;
+			subscribed = true;
+			columns.CollectionChanged += OnColumnsChanged;
+			foreach(var column in columns)
+				column.PropertyChanged += OnColumnPropertyChanged;
+		}
+		public void UnsubscribeColumnsEvents() {
+			if(!subscribed)
+				return;
+			subscribed = false;
+			columns.CollectionChanged -= OnColumnsChanged;
+			foreach(var column in columns)
+				column.PropertyChanged -= OnColumnPropertyChanged;
+		}
+		void OnColumnsChanged(object sender, NotifyCollectionChangedEventArgs e) {
+			if(e.OldItems != null)
+				foreach(GridColumn column in e.OldItems)
+					column.PropertyChanged -= OnColumnPropertyChanged;
+			if(e.NewItems != null)
+				foreach(GridColumn column in e.NewItems)
+					column.PropertyChanged += OnColumnPropertyChanged;
+			Update(null);
+		}
+		void OnColumnPropertyChanged(object sender, PropertyChangedEventArgs e) {
+			if(e.PropertyName == nameof(GridColumn.AutoFilterValue) || e.PropertyName == "AutoFilterCondition")
+				UpdateAutoFilter((GridColumn)sender);
+		}
+	}
+}

@@ -1,0 +1,394 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using DevExpress.Utils.Serializing;
+using DevExpress.XamarinForms.Core.Filtering;
+using DevExpress.XamarinForms.DataGrid.Internal;
+using DevExpress.XamarinForms.Editors;
+using Xamarin.Forms;
+
+namespace DevExpress.XamarinForms.DataGrid {
+	/// <summary>
+	/// A column showing the field FieldName of the grid's items. Plain settings raise
+	/// PropertyChanged when they change; the appearance settings are bindable and override the
+	/// grid's styles only where they are set.
+	/// </summary>
+	public partial class GridColumn : BindableObject {
+		public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(GridColumn), default(Thickness));
+		public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create(nameof(BackgroundColor), typeof(Color), typeof(GridColumn), Color.Default);
+		public static readonly BindableProperty HeaderPaddingProperty = BindableProperty.Create(nameof(HeaderPadding), typeof(Thickness), typeof(GridColumn), default(Thickness));
+		public static readonly BindableProperty HeaderBackgroundColorProperty = BindableProperty.Create(nameof(HeaderBackgroundColor), typeof(Color), typeof(GridColumn), Color.Default);
+		public static readonly BindableProperty HeaderFontColorProperty = BindableProperty.Create(nameof(HeaderFontColor), typeof(Color), typeof(GridColumn), Color.Default);
+		public static readonly BindableProperty HeaderFontSizeProperty = BindableProperty.Create(nameof(HeaderFontSize), typeof(double), typeof(GridColumn), -1d);
+		public static readonly BindableProperty HeaderFontFamilyProperty = BindableProperty.Create(nameof(HeaderFontFamily), typeof(string), typeof(GridColumn), null);
+		public static readonly BindableProperty HeaderFontAttributesProperty = BindableProperty.Create(nameof(HeaderFontAttributes), typeof(FontAttributes), typeof(GridColumn), FontAttributes.None);
+		public static readonly BindableProperty HeaderTextDecorationsProperty = BindableProperty.Create(nameof(HeaderTextDecorations), typeof(TextDecorations), typeof(GridColumn), TextDecorations.None);
+
+		string fieldName, caption, displayFormat, groupCaptionDisplayFormat;
+		int sortIndex = -1;
+		bool isReadOnly, isParentReadOnly, immediateUpdateAutoFilter = true;
+		object autoFilterValue;
+		UnboundColumnType unboundType;
+		int editorRowHandle;
+		bool isUpdatingEditor;
+
+		public Thickness Padding {
+			get { return (Thickness)GetValue(PaddingProperty); }
+			set { SetValue(PaddingProperty, value); }
+		}
+		public Color BackgroundColor {
+			get { return (Color)GetValue(BackgroundColorProperty); }
+			set { SetValue(BackgroundColorProperty, value); }
+		}
+		public Thickness HeaderPadding {
+			get { return (Thickness)GetValue(HeaderPaddingProperty); }
+			set { SetValue(HeaderPaddingProperty, value); }
+		}
+		public Color HeaderBackgroundColor {
+			get { return (Color)GetValue(HeaderBackgroundColorProperty); }
+			set { SetValue(HeaderBackgroundColorProperty, value); }
+		}
+		public Color HeaderFontColor {
+			get { return (Color)GetValue(HeaderFontColorProperty); }
+			set { SetValue(HeaderFontColorProperty, value); }
+		}
+		public double HeaderFontSize {
+			get { return (double)GetValue(HeaderFontSizeProperty); }
+			set { SetValue(HeaderFontSizeProperty, value); }
+		}
+		public string HeaderFontFamily {
+			get { return (string)GetValue(HeaderFontFamilyProperty); }
+			set { SetValue(HeaderFontFamilyProperty, value); }
+		}
+		public FontAttributes HeaderFontAttributes {
+			get { return (FontAttributes)GetValue(HeaderFontAttributesProperty); }
+			set { SetValue(HeaderFontAttributesProperty, value); }
+		}
+		public TextDecorations HeaderTextDecorations {
+			get { return (TextDecorations)GetValue(HeaderTextDecorationsProperty); }
+			set { SetValue(HeaderTextDecorationsProperty, value); }
+		}
+
+		[XtraSerializableProperty]
+		public string FieldName {
+			get { return fieldName; }
+			set { Set(ref fieldName, value); }
+		}
+		[XtraSerializableProperty]
+		public string Caption {
+			get { return caption; }
+			set { Set(ref caption, value); }
+		}
+		/// <summary>
+		/// The caption shown in the header and group rows: Caption, or FieldName when it is empty.
+		/// </summary>
+		public string ActualCaption { get { return string.IsNullOrEmpty(Caption) ? FieldName : Caption; } }
+		/// <summary>
+		/// The short name of the column class; a layout restore recreates the column from it.
+		/// </summary>
+		[XtraSerializableProperty]
+		public string ColumnType { get { return GetType().Name; } }
+		/// <summary>
+		/// Position among the sorted columns; -1 = not sorted.
+		/// </summary>
+		[XtraSerializableProperty]
+		public int SortIndex {
+			get { return sortIndex; }
+			set { Set(ref sortIndex, value); }
+		}
+		public bool IsAutoGenerated { get; internal set; }
+		public bool IsReadOnly {
+			get { return isReadOnly; }
+			set { Set(ref isReadOnly, value); }
+		}
+		/// <summary>
+		/// The grid's read-only state, copied by the grid.
+		/// </summary>
+		public bool IsParentReadOnly {
+			get { return isParentReadOnly; }
+			internal set { Set(ref isParentReadOnly, value); }
+		}
+		public bool ActualIsReadOnly { get { return IsReadOnly || IsParentReadOnly; } }
+		public UnboundColumnType UnboundType {
+			get { return unboundType; }
+			set { Set(ref unboundType, value); }
+		}
+		public bool IsUnbound { get { return UnboundType != UnboundColumnType.Bound; } }
+		/// <summary>
+		/// Composite format of the cell text, {0} = cell value (for example "{0:c2}").
+		/// </summary>
+		public string DisplayFormat {
+			get { return displayFormat; }
+			set { Set(ref displayFormat, value); }
+		}
+		/// <summary>
+		/// Format of the group row header, {0} = caption and {1} = value text; empty = the
+		/// localized default.
+		/// </summary>
+		public string GroupCaptionDisplayFormat {
+			get { return groupCaptionDisplayFormat; }
+			set { Set(ref groupCaptionDisplayFormat, value); }
+		}
+		internal ICustomCellTextProvider CustomCellTextProvider { get; set; }
+		/// <summary>
+		/// The grid whose Columns hold this column; set by the collection.
+		/// </summary>
+		internal DataGridView Grid { get; set; }
+		/// <summary>
+		/// Type of the bound field, set by the data controller when it knows it.
+		/// </summary>
+		internal Type FieldType { get; set; }
+
+		#region Auto filter
+		/// <summary>
+		/// The value of the auto-filter row cell; null or empty = no filter on this column.
+		/// </summary>
+		public object AutoFilterValue {
+			get { return autoFilterValue; }
+			set { Set(ref autoFilterValue, value); }
+		}
+		/// <summary>
+		/// True: the filter follows the filter-row editor while typing. False: it is applied
+		/// when the editor closes.
+		/// </summary>
+		public bool ImmediateUpdateAutoFilter {
+			get { return immediateUpdateAutoFilter; }
+			set { Set(ref immediateUpdateAutoFilter, value); }
+		}
+		/// <summary>
+		/// Text columns match values containing the filter text; other columns equal values.
+		/// </summary>
+		protected virtual AutoFilterCondition DefaultAutoFilterCondition {
+			get { return GetColumnDataType() == typeof(string) ? AutoFilterCondition.Contains : AutoFilterCondition.Equals; }
+		}
+		/// <summary>
+		/// force = true applies the value in any case (the editor closed); false only when the
+		/// filter follows typing.
+		/// </summary>
+		internal void ApplyAutoFilterValue(object value, bool force) {
+			if(force || ImmediateUpdateAutoFilter)
+				AutoFilterValue = value;
+		}
+		/// <summary>
+		/// The criterion of the auto-filter row for this column: [Field] like '%text%' for
+		/// Contains, [Field] = value for Equals, the text first converted to the field's type. Null
+		/// when there is no filter value or the text does not convert.
+		/// </summary>
+		internal CriteriaOperator GetAutoFilterCriteria() {
+			object value = AutoFilterValue;
+			if(value == null || value as string == string.Empty || string.IsNullOrEmpty(FieldName))
+				return null;
+			string field = "[" + FieldName + "]";
+			if(DefaultAutoFilterCondition == AutoFilterCondition.Contains)
+				return CriteriaParser.Parse(field + " like " + ToCriteriaText("%" + value + "%"), out OperandValue[] _);
+			Type type = GetColumnDataType();
+			type = Nullable.GetUnderlyingType(type) ?? type;
+			if(value is string && type != typeof(string) && type != typeof(object)) {
+				try {
+					value = Convert.ChangeType(value, type, CultureInfo.CurrentCulture);
+				}
+				catch(Exception) {
+					return null;
+				}
+			}
+			return CriteriaParser.Parse(field + " = " + ToCriteriaText(value), out OperandValue[] _);
+		}
+		static string ToCriteriaText(object value) {
+			TypeCode code = Convert.GetTypeCode(value);
+			if(code == TypeCode.Boolean)
+				return (bool)value ? "true" : "false";
+			if(code == TypeCode.DateTime)
+				return "#" + ((DateTime)value).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture) + "#";
+			if(code >= TypeCode.SByte && code <= TypeCode.Decimal && !(value is Enum))
+				return ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture);
+			return "'" + value.ToString().Replace("\\", "\\\\").Replace("'", "\\'") + "'";
+		}
+		#endregion
+
+		/// <summary>
+		/// The type of the field: as the data controller reported it, else the type of the
+		/// property on the first item of the grid's source, else object.
+		/// </summary>
+		internal Type GetColumnDataType() {
+			if(FieldType != null || IsUnbound || string.IsNullOrEmpty(FieldName))
+				return FieldType ?? typeof(object);
+			if(Grid?.ItemsSource is IEnumerable items) {
+				foreach(var item in items) {
+					if(item != null)
+						return item.GetType().GetRuntimeProperty(FieldName)?.PropertyType ?? typeof(object);
+				}
+			}
+			return typeof(object);
+		}
+		protected virtual Type GetComparerPropertyType() {
+			return GetComparerPropertyTypeCore();
+		}
+		protected Type GetComparerPropertyTypeCore() {
+			return GetColumnDataType();
+		}
+		protected virtual ColumnGroupInterval CalculateActualColumnGroupInterval() {
+			return ColumnGroupInterval.Value;
+		}
+		internal virtual void Accept(Model.IGridColumnVisitor visitor) {
+		}
+
+		#region Editor
+		/// <summary>
+		/// Builds the in-place editor of a cell; null when the column has no editor. Value changes
+		/// reported while the editor is set up are ignored.
+		/// </summary>
+		internal VisualElement CreateEditableView(int rowHandle, object value, CellStyle cellStyle) {
+			VisualElement view = GetEditableViewCore(rowHandle);
+			if(view == null)
+				return null;
+			editorRowHandle = rowHandle;
+			isUpdatingEditor = true;
+			try {
+				SetupEditableViewCommon(view, rowHandle);
+				SetupEditableViewSpecific(view, rowHandle);
+				if(rowHandle == DataGridView.AutoFilterRowHandle)
+					SetupEditableViewForAutoFilter(view);
+				UpdateEditableViewAppearance(view, cellStyle);
+				UpdateEditableViewAppearanceSpecific(view, cellStyle);
+				UpdateEditableViewContent(view, value);
+			}
+			finally {
+				isUpdatingEditor = false;
+			}
+			return view;
+		}
+		protected virtual VisualElement GetEditableViewCore(int rowHandle) {
+			return null;
+		}
+		protected virtual void SetupEditableViewCommon(VisualElement editableView, int rowHandle) {
+		}
+		protected virtual void SetupEditableViewSpecific(VisualElement editableView, int rowHandle) {
+		}
+		protected virtual void SetupEditableViewForAutoFilter(VisualElement editableView) {
+		}
+		protected virtual void UpdateEditableViewAppearanceSpecific(VisualElement editableView, CellStyle cellStyle) {
+		}
+		internal virtual object GetEditValue(VisualElement editableView) {
+			return null;
+		}
+		internal virtual void UpdateEditableViewContent(VisualElement editableView, object value) {
+		}
+		/// <summary>
+		/// The text editors take the cell's background, font and text color (an Entry keeps its
+		/// font size: its default needs the platform).
+		/// </summary>
+		static void UpdateEditableViewAppearance(VisualElement view, CellStyle style) {
+			if(style == null)
+				return;
+			view.BackgroundColor = style.BackgroundColor;
+			if(view is Entry entry) {
+				entry.TextColor = style.FontColor;
+				entry.FontFamily = style.FontFamily;
+				entry.FontAttributes = style.FontAttributes;
+			}
+			else if(view is AutoCompleteEdit edit) {
+				edit.TextColor = style.FontColor;
+				edit.TextFontSize = style.FontSize;
+				edit.TextFontFamily = style.FontFamily;
+				edit.TextFontAttributes = style.FontAttributes;
+			}
+		}
+		/// <summary>
+		/// The editor's value changed: in the auto-filter row it becomes the filter value (while
+		/// typing only with ImmediateUpdateAutoFilter), in a data row the edited cell's value.
+		/// </summary>
+		protected void OnValueChanged(object sender, EventArgs e) {
+			var view = sender as VisualElement;
+			if(view == null || isUpdatingEditor)
+				return;
+			object value = GetEditValue(view);
+			if(editorRowHandle == DataGridView.AutoFilterRowHandle)
+				ApplyAutoFilterValue(value, false);
+			else
+				Grid?.SetEditValue(this, value);
+		}
+		/// <summary>
+		/// The auto-filter row editor's value changed.
+		/// </summary>
+		protected void OnEditorValueChanged(VisualElement editableView) {
+			if(editableView != null && !isUpdatingEditor)
+				ApplyAutoFilterValue(GetEditValue(editableView), false);
+		}
+		#endregion
+
+		void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null) {
+			if(EqualityComparer<T>.Default.Equals(field, value))
+				return;
+			field = value;
+			OnPropertyChanged(propertyName);
+		}
+	}
+
+	/// <summary>
+	/// A text column, edited with an Entry. Its font settings override the grid's cell style
+	/// where they are set.
+	/// </summary>
+	public partial class TextColumnBase : GridColumn {
+		public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(TextColumnBase), -1d);
+		public static readonly BindableProperty FontColorProperty = BindableProperty.Create(nameof(FontColor), typeof(Color), typeof(TextColumnBase), Color.Default);
+		public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(TextColumnBase), null);
+		public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(TextColumnBase), FontAttributes.None);
+		public static readonly BindableProperty TextDecorationsProperty = BindableProperty.Create(nameof(TextDecorations), typeof(TextDecorations), typeof(TextColumnBase), TextDecorations.None);
+
+		public double FontSize {
+			get { return (double)GetValue(FontSizeProperty); }
+			set { SetValue(FontSizeProperty, value); }
+		}
+		public Color FontColor {
+			get { return (Color)GetValue(FontColorProperty); }
+			set { SetValue(FontColorProperty, value); }
+		}
+		public string FontFamily {
+			get { return (string)GetValue(FontFamilyProperty); }
+			set { SetValue(FontFamilyProperty, value); }
+		}
+		public FontAttributes FontAttributes {
+			get { return (FontAttributes)GetValue(FontAttributesProperty); }
+			set { SetValue(FontAttributesProperty, value); }
+		}
+		public TextDecorations TextDecorations {
+			get { return (TextDecorations)GetValue(TextDecorationsProperty); }
+			set { SetValue(TextDecorationsProperty, value); }
+		}
+
+		protected override VisualElement GetEditableViewCore(int rowHandle) {
+			return new Entry();
+		}
+		protected override void SetupEditableViewSpecific(VisualElement editableView, int rowHandle) {
+			if(editableView is Entry entry)
+				entry.TextChanged += OnValueChanged;
+		}
+		internal override object GetEditValue(VisualElement editableView) {
+			return (editableView as Entry)?.Text;
+		}
+		internal override void UpdateEditableViewContent(VisualElement editableView, object value) {
+			if(editableView is Entry entry)
+				entry.Text = value?.ToString();
+		}
+	}
+
+	/// <summary>
+	/// A column of images; a string value is read as an image source.
+	/// </summary>
+	public partial class ImageColumn : GridColumn {
+	}
+
+	public partial class DataGridView {
+		/// <summary>
+		/// An in-place editor of the column reports a new value: it goes into the edited row's
+		/// values.
+		/// </summary>
+		internal void SetEditValue(GridColumn column, object value) {
+			if(IsEditing && EditColumn == column && currentEditRowViewModel != null)
+				currentEditRowViewModel.Values[column.FieldName] = value;
+		}
+	}
+}

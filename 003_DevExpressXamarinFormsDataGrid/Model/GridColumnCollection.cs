@@ -1,0 +1,69 @@
+using System;
+using System.Collections.ObjectModel;
+
+namespace DevExpress.XamarinForms.DataGrid {
+	/// <summary>
+	/// The grid's columns. An added column gets the grid as its Grid and a removed one loses it.
+	/// Adding a column already held moves it to the new position (a layout restore in Apply mode
+	/// adds the reused columns again); Clear removes the columns one by one so that handlers see
+	/// every removed column.
+	/// </summary>
+	public partial class GridColumnCollection : ObservableCollection<GridColumn> {
+		readonly DataGridView grid;
+
+		public GridColumnCollection(DataGridView grid) {
+			this.grid = grid;
+		}
+		/// <summary>
+		/// The column bound to the field; null when there is none.
+		/// </summary>
+		public GridColumn this[string fieldName] {
+			get { return GetColumnByFieldName(fieldName); }
+		}
+		public GridColumn GetColumnByFieldName(string fieldName) {
+			foreach(var column in this) {
+				if(column.FieldName == fieldName)
+					return column;
+			}
+			return null;
+		}
+		/// <summary>
+		/// The column bound to the field whose class has the short name columnTypeName.
+		/// </summary>
+		public GridColumn GetColumnByFieldNameAndType(string fieldName, string columnTypeName) {
+			foreach(var column in this) {
+				if(column.FieldName == fieldName && column.GetType().Name == columnTypeName)
+					return column;
+			}
+			return null;
+		}
+		protected override void InsertItem(int index, GridColumn item) {
+			if(item == null)
+				throw new ArgumentNullException(nameof(item));
+			int oldIndex = IndexOf(item);
+			if(oldIndex >= 0) {
+				if(oldIndex != Math.Min(index, Count - 1))
+					MoveItem(oldIndex, Math.Min(index, Count - 1));
+			}
+			else {
+				item.Grid = grid;
+				base.InsertItem(index, item);
+			}
+		}
+		protected override void SetItem(int index, GridColumn item) {
+			if(item == null)
+				throw new ArgumentNullException(nameof(item));
+			this[index].Grid = null;
+			item.Grid = grid;
+			base.SetItem(index, item);
+		}
+		protected override void RemoveItem(int index) {
+			this[index].Grid = null;
+			base.RemoveItem(index);
+		}
+		protected override void ClearItems() {
+			for(int i = Count - 1; i >= 0; i--)
+				RemoveAt(i);
+		}
+	}
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using DevExpress.Utils.Serializing;
+using DevExpress.XamarinForms.Core.Internal;
+using DevExpress.XamarinForms.DataGrid.Internal;
+
+namespace DevExpress.XamarinForms.DataGrid {
+	/// <summary>
+	/// A total or group summary: the aggregate Type over the field FieldName. The data controller
+	/// computes it; SummaryValue holds the value it last reported.
+	/// </summary>
+	public partial class GridColumnSummary : INotifyPropertyChanged {
+		string fieldName;
+		SummaryType type;
+		object summaryValue;
+
+		public event PropertyChangedEventHandler PropertyChanged;
+		[XtraSerializableProperty]
+		public string FieldName {
+			get { return fieldName; }
+			set { Set(ref fieldName, value); }
+		}
+		[XtraSerializableProperty]
+		public SummaryType Type {
+			get { return type; }
+			set { Set(ref type, value); }
+		}
+		public object SummaryValue {
+			get { return summaryValue; }
+			internal set { Set(ref summaryValue, value); }
+		}
+		/// <summary>
+		/// A new controller-side summary for this definition.
+		/// </summary>
+		internal DataSummary GetDataSummary() {
+			return new ColumnDataSummary(this);
+		}
+		void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null) {
+			if(EqualityComparer<T>.Default.Equals(field, value))
+				return;
+			field = value;
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+		}
+	}
+
+	/// <summary>
+	/// Summary definitions. InternalCollectionChanged reports the added and removed items of
+	/// every change; Clear reports all removed items at once. Adding an item already held moves
+	/// it to the new position (a layout restore in Apply mode adds the reused items again).
+	/// </summary>
+	public partial class SummaryCollection : ObservableCollection<GridColumnSummary> {
+		public event EventHandler<InternalCollectionChangedEventArgs> InternalCollectionChanged;
+
+		/// <summary>
+		/// The summary of the field with the given type; null when there is none.
+		/// </summary>
+		public GridColumnSummary GetColumnSummaryByFieldNameAndType(string fieldName, SummaryType summaryType) {
+			foreach(var summary in this) {
+				if(summary != null && summary.FieldName == fieldName && summary.Type == summaryType)
+					return summary;
+			}
+			return null;
+		}
+		protected override void InsertItem(int index, GridColumnSummary item) {
+			int oldIndex = item == null ? -1 : IndexOf(item);
+			if(oldIndex < 0)
+				base.InsertItem(index, item);
+			else if(oldIndex != Math.Min(index, Count - 1))
+				MoveItem(oldIndex, Math.Min(index, Count - 1));
+		}
+		protected override void ClearItems() {
+			var oldItems = new List<GridColumnSummary>(this);
+			base.ClearItems();
+			InternalCollectionChanged?.Invoke(this, new InternalCollectionChangedEventArgs(null, oldItems));
+		}
+		/// <summary>
+		/// A move changes no membership and is reported without items.
+		/// </summary>
+		protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e) {
+			base.OnCollectionChanged(e);
+			if(e.Action == NotifyCollectionChangedAction.Reset)
+				return;
+			bool isMove = e.Action == NotifyCollectionChangedAction.Move;
+			InternalCollectionChanged?.Invoke(this, new InternalCollectionChangedEventArgs(isMove ? null : e.NewItems, isMove ? null : e.OldItems));
+		}
+	}
+}
