@@ -46,3 +46,16 @@ renderer.Layout(0, 0, 200, 150);
 var canvas = new Canvas();
 renderer.Draw(canvas);
 Console.WriteLine("rounded image: " + string.Join("; ", canvas.Log));
+
+DevExpress.XamarinForms.DataGrid.Initializer.Init();
+var grid = new DevExpress.XamarinForms.DataGrid.DataGridView {
+    ItemsSource = new[] {
+        new { Product = "Olive oil", Country = "Spain", Price = 12 },
+        new { Product = "Cheese", Country = "France", Price = 9 },
+        new { Product = "Ham", Country = "Spain", Price = 30 },
+    }
+};
+var gridView = NativeView.GridNativeView.Attach(grid);
+Console.WriteLine("grid:\n" + gridView.Picture);
+grid.FilterString = "[Price] > 10";
+Console.WriteLine($"grid filtered by {grid.FilterString}:\n" + gridView.Picture);

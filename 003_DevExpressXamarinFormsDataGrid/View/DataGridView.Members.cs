@@ -63,8 +63,12 @@ namespace DevExpress.XamarinForms.DataGrid {
 			var row = dataController.GetRow(rowHandle);
 			return row != null && row.CanGetFieldValue(fieldName) ? row.GetFieldValue(fieldName) : null;
 		}
+		/// <summary>
+		/// The filter row's cell holds the column's auto-filter value (the value a cancelled filter
+		/// edit puts back).
+		/// </summary>
 		public object GetCellValue(int rowHandle, GridColumn column) {
-			return GetCellValue(rowHandle, column.FieldName);
+			return rowHandle == AutoFilterRowHandle ? column.AutoFilterValue : GetCellValue(rowHandle, column.FieldName);
 		}
 		public string GetCellDisplayText(int rowHandle, string fieldName) {
 			return GetDisplayText(GetCellValue(rowHandle, fieldName), rowHandle, fieldName);

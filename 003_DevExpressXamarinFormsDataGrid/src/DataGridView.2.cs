@@ -356,9 +356,9 @@ namespace DevExpress.XamarinForms.DataGrid {
 				var summary = groupInfo.Summaries[i];
 				var summaryValue = summary.GetSummaryValue();
 				if(summaryValue != null) {
-					sb.Append(DisplayTextHelper.Instance.GetGroupSummaryString(GetDisplayFormatByFieldName(summary.FieldName), summary, summaryValue, GetCaptionByFieldName(summary.FieldName)));
-					if(i != groupInfo.Summaries.Count - 1)
+					if(sb.Length > 0)
 						sb.Append("; ");
+					sb.Append(DisplayTextHelper.Instance.GetGroupSummaryString(GetDisplayFormatByFieldName(summary.FieldName), summary, summaryValue, GetCaptionByFieldName(summary.FieldName)));
 				}
 			}
 			return sb.ToString();

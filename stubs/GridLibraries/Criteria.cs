@@ -228,18 +228,16 @@ namespace DevExpress.XamarinForms.Core.Filtering.Helpers {
 	}
 	/// <summary>
 	/// Evaluates a criterion against rows with NCalc: every [Field] is read through the descriptor;
-	/// numbers compare across types, strings compare ordinally. With throwOnError false a row
-	/// whose evaluation fails does not fit; a null criterion fits every row.
+	/// numbers compare across types, strings compare ordinally. An evaluation that fails throws from Fit
+	/// (the grid then leaves its rows unfiltered); a null criterion fits every row. The bool is not used.
 	/// </summary>
 	public class ExpressionEvaluator {
 		readonly Expression expression;
-		readonly bool throwOnError;
 		object row;
 
-		public ExpressionEvaluator(EvaluatorContextDescriptor descriptor, CriteriaOperator criteria, bool throwOnError) {
+		public ExpressionEvaluator(EvaluatorContextDescriptor descriptor, CriteriaOperator criteria, bool b) {
 			if(descriptor == null)
 				throw new ArgumentNullException(nameof(descriptor));
-			this.throwOnError = throwOnError;
 			if(criteria == null)
 				return;
 			expression = new Expression(criteria.Expression, ExpressionOptions.AllowNullParameter | ExpressionOptions.OrdinalStringComparer, null, CultureInfo.InvariantCulture);
@@ -251,12 +249,7 @@ namespace DevExpress.XamarinForms.Core.Filtering.Helpers {
 			if(expression == null)
 				return true;
 			this.row = row;
-			try {
-				return expression.Evaluate() is bool result && result;
-			}
-			catch(Exception) when(!throwOnError) {
-				return false;
-			}
+			return expression.Evaluate() is bool result && result;
 		}
 	}
 }

@@ -44,6 +44,8 @@ namespace NativeView {
 		public bool ShowFilterRow { get; private set; }
 		public double FilterRowHeight { get; private set; }
 		public int RebuildCount { get; private set; }
+		public int TotalSummaryPanelUpdateCount { get; private set; }
+		public int TotalSummariesUpdateCount { get; private set; }
 		public int AppearanceUpdateCount { get; private set; }
 		public int GridStyleUpdateCount { get; private set; }
 		public int SwipeItemsAppearanceUpdateCount { get; private set; }
@@ -73,8 +75,8 @@ namespace NativeView {
 		}
 		public void UpdateRows() { Draw(); }
 		public void UpdateRow(int visibleIndex) { Draw(); }
-		public void UpdateTotalSummaries() { Draw(); }
-		public void UpdateTotalSummaryPanel(DataGridView grid) { Draw(); }
+		public void UpdateTotalSummaries() { TotalSummariesUpdateCount++; Draw(); }
+		public void UpdateTotalSummaryPanel(DataGridView grid) { TotalSummaryPanelUpdateCount++; Draw(); }
 		public void UpdateAppearance(DataGridView grid) { AppearanceUpdateCount++; }
 		public void UpdateGridStyle(DataGridView grid) { GridStyleUpdateCount++; }
 		public void UpdateSwipeItemsAppearance(DataGridView grid) { SwipeItemsAppearanceUpdateCount++; }
