@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using DevExpress.XamarinForms.Core.Filtering;
 
@@ -8,14 +7,11 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 	/// The grid's filter state: the user's criteria (FilterExpression) And-ed with the columns'
 	/// auto-filter criteria gives ActualFilterExpression; IsActive while any criterion is present.
 	/// </summary>
-	public partial class GridFilter : INotifyPropertyChanged {
-		readonly GridColumnCollection columns;
+	public partial class GridFilter : ColumnsObserver, INotifyPropertyChanged {
 		CriteriaOperator filterExpression;
-		bool subscribed, lockAutoFilter;
+		bool lockAutoFilter;
 		public event PropertyChangedEventHandler PropertyChanged;
-		public GridFilter(GridColumnCollection columns) {
-			this.columns = columns;
-			SubscribeColumnsEvents();
+		public GridFilter(GridColumnCollection columns) : base(columns) {
 		}
 		public CriteriaOperator FilterExpression {
 			get { return filterExpression; }
@@ -77,34 +73,12 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 		void OnPropertyChanged(string propertyName) {
 			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 		}
-		public void SubscribeColumnsEvents() {
-			if(subscribed)
-				return;
-			subscribed = true;
-			columns.CollectionChanged += OnColumnsChanged;
-			foreach(var column in columns)
-				column.PropertyChanged += OnColumnPropertyChanged;
-		}
-		public void UnsubscribeColumnsEvents() {
-			if(!subscribed)
-				return;
-			subscribed = false;
-			columns.CollectionChanged -= OnColumnsChanged;
-			foreach(var column in columns)
-				column.PropertyChanged -= OnColumnPropertyChanged;
-		}
-		void OnColumnsChanged(object sender, NotifyCollectionChangedEventArgs e) {
-			if(e.OldItems != null)
-				foreach(GridColumn column in e.OldItems)
-					column.PropertyChanged -= OnColumnPropertyChanged;
-			if(e.NewItems != null)
-				foreach(GridColumn column in e.NewItems)
-					column.PropertyChanged += OnColumnPropertyChanged;
+		protected override void OnColumnsChanged() {
 			Update(null);
 		}
-		void OnColumnPropertyChanged(object sender, PropertyChangedEventArgs e) {
-			if(e.PropertyName == nameof(GridColumn.AutoFilterValue) || e.PropertyName == "AutoFilterCondition")
-				UpdateAutoFilter((GridColumn)sender);
+		protected override void OnColumnPropertyChanged(GridColumn column, string propertyName) {
+			if(propertyName == nameof(GridColumn.AutoFilterValue) || propertyName == "AutoFilterCondition")
+				UpdateAutoFilter(column);
 		}
 	}
 }

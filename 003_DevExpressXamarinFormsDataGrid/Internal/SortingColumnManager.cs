@@ -1,5 +1,3 @@
-using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Linq;
 
 namespace DevExpress.XamarinForms.DataGrid.Internal {
@@ -7,20 +5,15 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 	/// Turns the columns' SortIndex (-1 = unsorted; ascending) and the grid's GroupColumn (one level)
 	/// into the controller's sorting and grouping. Does nothing until the grid is loaded.
 	/// </summary>
-	public partial class SortingColumnManager {
-		readonly GridColumnCollection columns;
+	public partial class SortingColumnManager : ColumnsObserver {
 		readonly GridDataController controller;
 		readonly bool isLoaded;
-		bool subscribed;
-		SortingColumnManager(GridColumnCollection columns, GridDataController controller, bool isLoaded) {
-			this.columns = columns;
+		SortingColumnManager(GridColumnCollection columns, GridDataController controller, bool isLoaded) : base(columns) {
 			this.controller = controller;
 			this.isLoaded = isLoaded;
 		}
 		public static SortingColumnManager Create(GridColumnCollection columns, GridDataController controller, SortMode sortMode, bool isLoaded) {
-			var manager = new SortingColumnManager(columns, controller, isLoaded);
-			manager.SubscribeColumnsEvents();
-			return manager;
+			return new SortingColumnManager(columns, controller, isLoaded);
 		}
 		public void GroupAndSortData() {
 			if(!isLoaded)
@@ -34,33 +27,11 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 		public void ProcessGroupAndSort(GridColumn column, bool applyNow) {
 			GroupAndSortData();
 		}
-		public void SubscribeColumnsEvents() {
-			if(subscribed)
-				return;
-			subscribed = true;
-			columns.CollectionChanged += OnColumnsChanged;
-			foreach(var column in columns)
-				column.PropertyChanged += OnColumnPropertyChanged;
-		}
-		public void UnsubscribeColumnsEvents() {
-			if(!subscribed)
-				return;
-			subscribed = false;
-			columns.CollectionChanged -= OnColumnsChanged;
-			foreach(var column in columns)
-				column.PropertyChanged -= OnColumnPropertyChanged;
-		}
-		void OnColumnsChanged(object sender, NotifyCollectionChangedEventArgs e) {
-			if(e.OldItems != null)
-				foreach(GridColumn column in e.OldItems)
-					column.PropertyChanged -= OnColumnPropertyChanged;
-			if(e.NewItems != null)
-				foreach(GridColumn column in e.NewItems)
-					column.PropertyChanged += OnColumnPropertyChanged;
+		protected override void OnColumnsChanged() {
 			GroupAndSortData();
 		}
-		void OnColumnPropertyChanged(object sender, PropertyChangedEventArgs e) {
-			if(e.PropertyName == nameof(GridColumn.SortIndex) || e.PropertyName == nameof(GridColumn.FieldName))
+		protected override void OnColumnPropertyChanged(GridColumn column, string propertyName) {
+			if(propertyName == nameof(GridColumn.SortIndex) || propertyName == nameof(GridColumn.FieldName))
 				GroupAndSortData();
 		}
 	}

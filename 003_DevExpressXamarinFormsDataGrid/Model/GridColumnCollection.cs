@@ -1,14 +1,10 @@
 using System;
-using System.Collections.ObjectModel;
 
 namespace DevExpress.XamarinForms.DataGrid {
 	/// <summary>
 	/// The grid's columns. An added column gets the grid as its Grid and a removed one loses it.
-	/// Adding a column already held moves it to the new position (a layout restore in Apply mode
-	/// adds the reused columns again); Clear removes the columns one by one so that handlers see
-	/// every removed column.
 	/// </summary>
-	public partial class GridColumnCollection : ObservableCollection<GridColumn> {
+	public partial class GridColumnCollection : UniqueItemCollection<GridColumn> {
 		readonly DataGridView grid;
 
 		public GridColumnCollection(DataGridView grid) {
@@ -37,18 +33,11 @@ namespace DevExpress.XamarinForms.DataGrid {
 			}
 			return null;
 		}
-		protected override void InsertItem(int index, GridColumn item) {
+		protected override void InsertNewItem(int index, GridColumn item) {
 			if(item == null)
 				throw new ArgumentNullException(nameof(item));
-			int oldIndex = IndexOf(item);
-			if(oldIndex >= 0) {
-				if(oldIndex != Math.Min(index, Count - 1))
-					MoveItem(oldIndex, Math.Min(index, Count - 1));
-			}
-			else {
-				item.Grid = grid;
-				base.InsertItem(index, item);
-			}
+			item.Grid = grid;
+			base.InsertNewItem(index, item);
 		}
 		protected override void SetItem(int index, GridColumn item) {
 			if(item == null)
@@ -60,10 +49,6 @@ namespace DevExpress.XamarinForms.DataGrid {
 		protected override void RemoveItem(int index) {
 			this[index].Grid = null;
 			base.RemoveItem(index);
-		}
-		protected override void ClearItems() {
-			for(int i = Count - 1; i >= 0; i--)
-				RemoveAt(i);
 		}
 	}
 }

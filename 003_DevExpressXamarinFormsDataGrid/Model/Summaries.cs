@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -49,10 +48,9 @@ namespace DevExpress.XamarinForms.DataGrid {
 
 	/// <summary>
 	/// Summary definitions. InternalCollectionChanged reports the added and removed items of
-	/// every change; Clear reports all removed items at once. Adding an item already held moves
-	/// it to the new position (a layout restore in Apply mode adds the reused items again).
+	/// every change (Clear: each removed item).
 	/// </summary>
-	public partial class SummaryCollection : ObservableCollection<GridColumnSummary> {
+	public partial class SummaryCollection : UniqueItemCollection<GridColumnSummary> {
 		public event EventHandler<InternalCollectionChangedEventArgs> InternalCollectionChanged;
 
 		/// <summary>
@@ -65,25 +63,11 @@ namespace DevExpress.XamarinForms.DataGrid {
 			}
 			return null;
 		}
-		protected override void InsertItem(int index, GridColumnSummary item) {
-			int oldIndex = item == null ? -1 : IndexOf(item);
-			if(oldIndex < 0)
-				base.InsertItem(index, item);
-			else if(oldIndex != Math.Min(index, Count - 1))
-				MoveItem(oldIndex, Math.Min(index, Count - 1));
-		}
-		protected override void ClearItems() {
-			var oldItems = new List<GridColumnSummary>(this);
-			base.ClearItems();
-			InternalCollectionChanged?.Invoke(this, new InternalCollectionChangedEventArgs(null, oldItems));
-		}
 		/// <summary>
 		/// A move changes no membership and is reported without items.
 		/// </summary>
 		protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e) {
 			base.OnCollectionChanged(e);
-			if(e.Action == NotifyCollectionChangedAction.Reset)
-				return;
 			bool isMove = e.Action == NotifyCollectionChangedAction.Move;
 			InternalCollectionChanged?.Invoke(this, new InternalCollectionChangedEventArgs(isMove ? null : e.NewItems, isMove ? null : e.OldItems));
 		}

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using DevExpress.Utils.Serializing;
 using Xamarin.Forms;
@@ -41,11 +39,9 @@ namespace DevExpress.XamarinForms.DataGrid {
 	}
 
 	/// <summary>
-	/// Swipe items of one side of the rows. Adding an item already held moves it to the new
-	/// position (a layout restore in Apply mode adds the reused items again); Clear removes the
-	/// items one by one so that every removal is reported.
+	/// Swipe items of one side of the rows.
 	/// </summary>
-	public partial class SwipeItemCollection : ObservableCollection<SwipeItem> {
+	public partial class SwipeItemCollection : UniqueItemCollection<SwipeItem> {
 		/// <summary>
 		/// The first item with the caption; null when there is none.
 		/// </summary>
@@ -55,17 +51,6 @@ namespace DevExpress.XamarinForms.DataGrid {
 					return item;
 			}
 			return null;
-		}
-		protected override void InsertItem(int index, SwipeItem item) {
-			int oldIndex = item == null ? -1 : IndexOf(item);
-			if(oldIndex < 0)
-				base.InsertItem(index, item);
-			else if(oldIndex != Math.Min(index, Count - 1))
-				MoveItem(oldIndex, Math.Min(index, Count - 1));
-		}
-		protected override void ClearItems() {
-			for(int i = Count - 1; i >= 0; i--)
-				RemoveAt(i);
 		}
 	}
 
