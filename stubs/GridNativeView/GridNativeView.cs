@@ -27,30 +27,20 @@ namespace NativeView {
 			view.Rebuild(grid);
 			return view;
 		}
-		public void Detach() {
-			grid.OnDetachedFromTree();
-			grid.GridView = null;
-		}
 		/// <summary>
 		/// Header captions, then one line per visible row ("|"-joined cell texts, or "[+]/[-] group
 		/// text  summary"), then the total summaries when the panel is visible.
 		/// </summary>
 		public string Picture { get; private set; } = string.Empty;
 		public VisualElement Editor { get; private set; }
-		public string EditorError { get; private set; }
-		public int FocusedRowIndex { get; private set; } = DataGridView.InvalidRowHandle;
 		public bool ShouldRequestCustomCellStyle { get; private set; }
 		public bool ShowFilterIcon { get; private set; }
-		public bool ShowFilterRow { get; private set; }
-		public double FilterRowHeight { get; private set; }
 		public int RebuildCount { get; private set; }
 		public int TotalSummaryPanelUpdateCount { get; private set; }
 		public int TotalSummariesUpdateCount { get; private set; }
 		public int AppearanceUpdateCount { get; private set; }
 		public int GridStyleUpdateCount { get; private set; }
 		public int SwipeItemsAppearanceUpdateCount { get; private set; }
-		public int ScrolledToRow { get; private set; } = -1;
-		public int ScrolledToColumn { get; private set; } = -1;
 		public (int From, int To) LastMove { get; private set; }
 
 		void Draw() {
@@ -82,11 +72,11 @@ namespace NativeView {
 		public void UpdateSwipeItemsAppearance(DataGridView grid) { SwipeItemsAppearanceUpdateCount++; }
 		public void UpdateShouldRequestCustomCellStyle(bool value) { ShouldRequestCustomCellStyle = value; }
 		public void UpdateShowFilterIcon(bool show) { ShowFilterIcon = show; }
-		public void UpdateShowFilterRow(bool show) { ShowFilterRow = show; }
-		public void UpdateFilterRowHeight(double height) { FilterRowHeight = height; }
-		public void SetFocusedRowIndex(int visibleIndex) { FocusedRowIndex = visibleIndex; }
-		public void ScrollToRow(int visibleIndex) { ScrolledToRow = visibleIndex; }
-		public void ScrollToColumn(int columnVisibleIndex) { ScrolledToColumn = columnVisibleIndex; }
+		public void UpdateShowFilterRow(bool show) { }
+		public void UpdateFilterRowHeight(double height) { }
+		public void SetFocusedRowIndex(int visibleIndex) { }
+		public void ScrollToRow(int visibleIndex) { }
+		public void ScrollToColumn(int columnVisibleIndex) { }
 		/// <summary>
 		/// Builds the column's editor holding the cell's value (the filter row: the column's auto-filter value).
 		/// </summary>
@@ -100,7 +90,6 @@ namespace NativeView {
 			Editor = column.CreateEditableView(rowHandle, value, grid.GetActualCellStyle(column));
 			editColumn = column;
 			editRowIndex = rowVisibleIndex;
-			EditorError = null;
 			return Editor != null;
 		}
 		/// <summary>
@@ -110,8 +99,8 @@ namespace NativeView {
 			if(Editor == null)
 				return true;
 			if(applyChanges) {
-				EditorError = ((ICellDataProvider)grid).SetValue(editColumn.FieldName, editRowIndex, editColumn.GetEditValue(Editor));
-				if(!string.IsNullOrEmpty(EditorError))
+				var message = ((ICellDataProvider)grid).SetValue(editColumn.FieldName, editRowIndex, editColumn.GetEditValue(Editor));
+				if(!string.IsNullOrEmpty(message))
 					return false;
 			}
 			Editor = null;
