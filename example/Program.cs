@@ -1,7 +1,6 @@
 // The host's part for the three parts of the program: an Android device and its start, then the grid.
 using System;
 using System.IO;
-using System.Threading.Tasks;
 using Android;
 using Android.App;
 using Android.Graphics;
@@ -19,7 +18,7 @@ DeviceState.SdkInt = 29;
 DeviceState.Imei = "356938035643809";
 DeviceState.SetNetwork(ConnectivityType.Wifi, connected: false);
 DeviceState.SetNetwork(ConnectivityType.Mobile, connected: true, roaming: true);
-DeviceState.SetProvider("gps", true, new Location("gps") { Latitude = 40.4168, Longitude = -3.7038, Accuracy = 12 });
+DeviceState.SetProvider("gps", true, new Location { Latitude = 40.4168, Longitude = -3.7038, Accuracy = 12 });
 Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify));
 
 new MainActivity().PerformCreate(null);
@@ -37,7 +36,6 @@ using (var db = DependencyService.Get<ISqlLite>().GetConnection())
 
 var sheet = DependencyService.Get<IExtendedActionSheetService>()
     .DisplayActionSheet("Photo", "Cancel", null, item => Console.WriteLine($"clicked: {item}"), "Camera", "Gallery");
-while (AlertDialog.Current == null) await Task.Delay(20);
 AlertDialog.Current.ClickItem(0);
 Console.WriteLine($"action sheet result: {(await sheet).DialogResult}");
 

@@ -27,7 +27,7 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 		readonly HashSet<object> collapsedGroups = new HashSet<object>();
 		List<string> sortFields = new List<string>();
 		string groupField;
-		object dataSource, selectedItem;
+		object dataSource;
 		Predicate<IDataSourceRow> predicate;
 		int lockCount;
 		bool isEditing, isDirty;
@@ -60,15 +60,9 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 		public bool HasSorting { get { return sortFields.Count > 0; } }
 		public bool HasGrouping { get { return groupField != null; } }
 		public int VisibleRowCount { get { return visibleRows.Count; } }
-		/// <summary>
-		/// Remembers the selected row's item; reading gives that item's current handle.
-		/// </summary>
-		public int SelectedRow {
-			get { return selectedItem == null ? DataGridView.InvalidRowHandle : FindRow(r => Equals(r.DataObject, selectedItem)); }
-			set { selectedItem = GetRow(value)?.DataObject; }
-		}
+		public int SelectedRow { get; set; } = DataGridView.InvalidRowHandle;
 		public void ResetSelection() {
-			selectedItem = null;
+			SelectedRow = DataGridView.InvalidRowHandle;
 		}
 		/// <summary>
 		/// Re-reads the rows of the source and re-applies filtering, sorting, grouping and summaries.
@@ -156,17 +150,16 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 				AddVisibleRow(i);
 			}
 			UpdateGroupSummaries();
-			foreach(var summary in TotalSummaries.ToList())
+			foreach(ColumnDataSummary summary in TotalSummaries.ToList())
 				UpdateTotalSummary(summary);
 		}
 		/// <summary>
 		/// A total's value is also reported to its definition (GridColumnSummary.SummaryValue), whose
 		/// change makes the grid hand in its totals again.
 		/// </summary>
-		void UpdateTotalSummary(DataSummary summary) {
+		void UpdateTotalSummary(ColumnDataSummary summary) {
 			summary.Value = Aggregate(summary, 0, dataRows.Count);
-			if(summary is ColumnDataSummary columnSummary)
-				columnSummary.Summary.SummaryValue = summary.Value;
+			summary.Summary.SummaryValue = summary.Value;
 		}
 		void AddVisibleRow(int rowHandle) {
 			visibleIndexes[rowHandle] = visibleRows.Count;
@@ -175,20 +168,19 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 		public void UpdateGroupSummaries() {
 			foreach(var group in groups) {
 				group.Summaries = new List<DataSummary>();
-				foreach(var summary in GroupSummaries) {
-					var copy = summary is ColumnDataSummary columnSummary ? new ColumnDataSummary(columnSummary.Summary) : new DataSummary { FieldName = summary.FieldName };
-					copy.IsGroupSummary = true;
+				foreach(ColumnDataSummary summary in GroupSummaries) {
+					var copy = new ColumnDataSummary(summary.Summary) { IsGroupSummary = true };
 					copy.Value = Aggregate(copy, group.Start, group.Count);
 					group.Summaries.Add(copy);
 				}
 			}
 		}
 		/// <summary>
-		/// Count counts rows; Sum, Average, Min and Max skip null values and give null when none are
-		/// left (Sum and Average also when the values are not numbers).
+		/// Count counts rows; Sum and Max skip null values and give null when none are left (Sum also
+		/// when the values are not numbers).
 		/// </summary>
-		object Aggregate(DataSummary summary, int start, int count) {
-			var type = (summary as ColumnDataSummary)?.Summary.Type ?? SummaryType.Count;
+		object Aggregate(ColumnDataSummary summary, int start, int count) {
+			var type = summary.Summary.Type;
 			if(type == SummaryType.Count)
 				return count;
 			var values = new List<object>();
@@ -199,17 +191,13 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 			}
 			if(values.Count == 0)
 				return null;
-			values.Sort(valueComparer);
-			if(type == SummaryType.Min)
-				return values[0];
-			if(type == SummaryType.Max)
+			if(type == SummaryType.Max) {
+				values.Sort(valueComparer);
 				return values[values.Count - 1];
+			}
 			try {
 				decimal sum = values.Sum(v => Convert.ToDecimal(v, CultureInfo.InvariantCulture));
-				if(type == SummaryType.Sum)
-					return Convert.ChangeType(sum, values[0].GetType(), CultureInfo.InvariantCulture);
-				decimal average = sum / values.Count;
-				return values[0] is decimal ? (object)average : (double)average;
+				return Convert.ChangeType(sum, values[0].GetType(), CultureInfo.InvariantCulture);
 			}
 			catch(Exception) {
 				return null;
@@ -385,13 +373,13 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 				this.owner = owner;
 			}
 			protected override void InsertItem(int index, DataSummary item) {
-				var definition = (item as ColumnDataSummary)?.Summary;
-				for(int i = Count - 1; i >= 0 && definition != null; i--) {
-					if((this[i] as ColumnDataSummary)?.Summary == definition)
+				var summary = (ColumnDataSummary)item;
+				for(int i = Count - 1; i >= 0; i--) {
+					if(((ColumnDataSummary)this[i]).Summary == summary.Summary)
 						RemoveItem(i);
 				}
 				base.InsertItem(Math.Min(index, Count), item);
-				owner.UpdateTotalSummary(item);
+				owner.UpdateTotalSummary(summary);
 			}
 		}
 	}

@@ -1,11 +1,12 @@
-using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using DevExpress.XamarinForms.Core.Filtering;
 
 namespace DevExpress.XamarinForms.DataGrid.Internal {
 	/// <summary>
 	/// The grid's filter state: the user's criteria (FilterExpression) And-ed with the columns'
-	/// auto-filter criteria gives ActualFilterExpression; IsActive while any criterion is present.
+	/// auto-filter criteria gives ActualFilterExpression; IsActive while any criterion is present
+	/// (it changes only with ActualFilterExpression, so it is not reported on its own).
 	/// </summary>
 	public partial class GridFilter : ColumnsObserver, INotifyPropertyChanged {
 		CriteriaOperator filterExpression;
@@ -23,7 +24,7 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 			}
 		}
 		public CriteriaOperator ActualFilterExpression { get; private set; }
-		public bool IsActive { get; private set; }
+		public bool IsActive { get { return !ReferenceEquals(ActualFilterExpression, null); } }
 		/// <summary>
 		/// Drops the user's criteria and every column's auto-filter value, then reports once.
 		/// </summary>
@@ -45,27 +46,15 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 		}
 		/// <summary>
 		/// Recomputes ActualFilterExpression. The named property is always reported; without a name,
-		/// ActualFilterExpression is reported only when it changed. IsActive follows.
+		/// ActualFilterExpression is reported only when it changed.
 		/// </summary>
 		void Update(string propertyName) {
-			var criteria = new List<CriteriaOperator>();
-			if(!ReferenceEquals(filterExpression, null))
-				criteria.Add(filterExpression);
-			foreach(var column in columns) {
-				var autoFilter = column.GetAutoFilterCriteria();
-				if(!ReferenceEquals(autoFilter, null))
-					criteria.Add(autoFilter);
-			}
 			var oldText = Text(ActualFilterExpression);
-			ActualFilterExpression = criteria.Count == 0 ? null : CriteriaOperator.And(criteria);
+			ActualFilterExpression = CriteriaOperator.And(new[] { filterExpression }.Concat(columns.Select(c => c.GetAutoFilterCriteria())));
 			if(propertyName == null && oldText != Text(ActualFilterExpression))
 				propertyName = nameof(ActualFilterExpression);
-			bool wasActive = IsActive;
-			IsActive = !ReferenceEquals(ActualFilterExpression, null);
 			if(propertyName != null)
 				OnPropertyChanged(propertyName);
-			if(IsActive != wasActive)
-				OnPropertyChanged(nameof(IsActive));
 		}
 		static string Text(CriteriaOperator criteria) {
 			return ReferenceEquals(criteria, null) ? null : criteria.ToString();
@@ -77,7 +66,7 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 			Update(null);
 		}
 		protected override void OnColumnPropertyChanged(GridColumn column, string propertyName) {
-			if(propertyName == nameof(GridColumn.AutoFilterValue) || propertyName == "AutoFilterCondition")
+			if(propertyName == nameof(GridColumn.AutoFilterValue))
 				UpdateAutoFilter(column);
 		}
 	}

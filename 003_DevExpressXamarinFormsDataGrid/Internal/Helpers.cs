@@ -16,9 +16,8 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 	/// </summary>
 	public partial class Locker {
 		int lockCount;
-		public bool IsLocked { get { return lockCount > 0; } }
 		public void DoIfNotLocked(Action action) {
-			if(!IsLocked)
+			if(lockCount == 0)
 				action();
 		}
 		public void DoLockedAction(Action action) {
@@ -50,8 +49,7 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 		/// </summary>
 		public string GetGroupSummaryString(string displayFormat, DataSummary summary, object value, string caption) {
 			string text = string.IsNullOrEmpty(displayFormat) ? Convert.ToString(value) : string.Format(displayFormat, value);
-			string kind = summary is ColumnDataSummary columnSummary ? columnSummary.Summary.Type.ToString() : summary.FieldName;
-			return kind + "=" + text;
+			return ((ColumnDataSummary)summary).Summary.Type + "=" + text;
 		}
 	}
 	/// <summary>

@@ -159,7 +159,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 			set { Set(ref immediateUpdateAutoFilter, value); }
 		}
 		/// <summary>
-		/// Text columns match values containing the filter text; other columns equal values.
+		/// A column of a string field matches values containing the filter text; others equal values.
 		/// </summary>
 		protected virtual AutoFilterCondition DefaultAutoFilterCondition {
 			get { return GetColumnDataType() == typeof(string) ? AutoFilterCondition.Contains : AutoFilterCondition.Equals; }

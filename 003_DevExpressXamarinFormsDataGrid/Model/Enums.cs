@@ -24,9 +24,9 @@ namespace DevExpress.XamarinForms.DataGrid {
 	/// </summary>
 	public enum RestoreCollectionsMode { Replace, Apply, Skip }
 	/// <summary>
-	/// Single: one sort column at a time. Multiple: several sort columns, ordered by SortIndex.
+	/// Single: a header tap makes its column the one sort column.
 	/// </summary>
-	public enum SortMode { Single, Multiple }
+	public enum SortMode { Single }
 	/// <summary>
 	/// How the auto-filter row matches cell values: Contains (text containing the filter text) or
 	/// Equals (the value equal to the filter value).
@@ -40,7 +40,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 	/// Bound: values come from the data source field. Object: an unbound column of any value type.
 	/// </summary>
 	public enum UnboundColumnType { Bound, Object }
-	public enum SummaryType { Count, Sum, Min, Max, Average }
+	public enum SummaryType { Count, Sum, Max }
 
 	public delegate void DataGridValidationEventHandler(object sender, DataGridValidationEventArgs e);
 	public delegate void ValidationErrorEventHandler(object sender, ValidationErrorEventArgs e);

@@ -1,5 +1,3 @@
-using System;
-
 namespace DevExpress.XamarinForms.DataGrid {
 	/// <summary>
 	/// The grid's columns. An added column gets the grid as its Grid and a removed one loses it.
@@ -34,14 +32,10 @@ namespace DevExpress.XamarinForms.DataGrid {
 			return null;
 		}
 		protected override void InsertNewItem(int index, GridColumn item) {
-			if(item == null)
-				throw new ArgumentNullException(nameof(item));
 			item.Grid = grid;
 			base.InsertNewItem(index, item);
 		}
 		protected override void SetItem(int index, GridColumn item) {
-			if(item == null)
-				throw new ArgumentNullException(nameof(item));
 			this[index].Grid = null;
 			item.Grid = grid;
 			base.SetItem(index, item);

@@ -10,7 +10,7 @@ using DevExpress.XamarinForms.DataGrid.Internal;
 namespace DevExpress.XamarinForms.DataGrid {
 	/// <summary>
 	/// A total or group summary: the aggregate Type over the field FieldName. The data controller
-	/// computes it; SummaryValue holds the value it last reported.
+	/// computes it; for a total summary SummaryValue holds the value it last computed.
 	/// </summary>
 	public partial class GridColumnSummary : INotifyPropertyChanged {
 		string fieldName;

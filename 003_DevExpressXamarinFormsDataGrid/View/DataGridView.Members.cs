@@ -60,8 +60,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 			return dataController.GetRow(rowHandle)?.DataObject;
 		}
 		public object GetCellValue(int rowHandle, string fieldName) {
-			var row = dataController.GetRow(rowHandle);
-			return row != null && row.CanGetFieldValue(fieldName) ? row.GetFieldValue(fieldName) : null;
+			return dataController.GetRow(rowHandle)?.GetFieldValue(fieldName);
 		}
 		/// <summary>
 		/// The filter row's cell holds the column's auto-filter value (the value a cancelled filter
@@ -102,14 +101,11 @@ namespace DevExpress.XamarinForms.DataGrid {
 			}
 			return InvalidRowHandle;
 		}
+		/// <summary>
+		/// The data controller redraws the rows once the value is written.
+		/// </summary>
 		string SetCellValueCore(int rowHandle, string fieldName, object value) {
-			var row = dataController.GetRow(rowHandle);
-			if(row == null)
-				return null;
-			var message = row.SetFieldValue(fieldName, value);
-			if(string.IsNullOrEmpty(message))
-				UpdateRowsInNative();
-			return message;
+			return dataController.GetRow(rowHandle)?.SetFieldValue(fieldName, value);
 		}
 		/// <summary>
 		/// Texts of the column's total summaries that have a value, formatted like group summaries.
@@ -196,14 +192,12 @@ namespace DevExpress.XamarinForms.DataGrid {
 			Columns.CollectionChanged -= OnColumnsCollectionChanged;
 		}
 		/// <summary>
-		/// A new column takes the grid's read-only state and text provider, as restored columns do.
+		/// A new column takes the grid's read-only state, as restored columns do.
 		/// </summary>
 		void OnColumnsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
 			if(e.NewItems != null) {
-				foreach(GridColumn column in e.NewItems) {
+				foreach(GridColumn column in e.NewItems)
 					column.IsParentReadOnly = IsReadOnly;
-					column.CustomCellTextProvider = this;
-				}
 			}
 			UpdateUnboundFields();
 			UpdateVisibleColumns(true);
@@ -227,17 +221,12 @@ namespace DevExpress.XamarinForms.DataGrid {
 				dataController.ToggleGroupCollapsed(rowHandle);
 		}
 		/// <summary>
-		/// A header tap sorts by the column (ascending); the sorting manager applies it. In Single
-		/// mode it becomes the only sort column, in Multiple mode an unsorted column is added last.
+		/// A header tap makes the column the only sort column (ascending); the sorting manager
+		/// applies it.
 		/// </summary>
 		void TapInHeader(GridColumn column) {
 			if(column == null)
 				return;
-			if(SortMode == SortMode.Multiple) {
-				if(column.SortIndex < 0)
-					column.SortIndex = Columns.Max(c => c.SortIndex) + 1;
-				return;
-			}
 			foreach(var c in Columns) {
 				if(c != column)
 					c.SortIndex = -1;

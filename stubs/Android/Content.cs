@@ -56,7 +56,6 @@ namespace Android.Content.PM
                 throw new NameNotFoundException(packageName);
             return new PackageInfo
             {
-                PackageName = packageName,
                 VersionName = (string)Manifest.Attribute(A + "versionName"),
                 VersionCode = (int)Manifest.Attribute(A + "versionCode"),
             };
@@ -70,7 +69,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
         public string VersionName { get; internal set; }
         public int VersionCode { get; internal set; }
     }

@@ -45,8 +45,6 @@ namespace Android.Locations
 
     public class Location : Java.Lang.Object
     {
-        public Location(string provider) => Provider = provider;
-        public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
         /// <summary>Radius in metres: smaller is more precise.</summary>

@@ -85,8 +85,8 @@ namespace DevExpress.XamarinForms.Core.Internal {
 		public IList OldItems { get; }
 	}
 	/// <summary>
-	/// A dictionary that raises ValueChanged with the key on every write through its indexer or
-	/// Add (also when used as IDictionary).
+	/// A dictionary that raises ValueChanged with the key on every write through its indexer (also
+	/// when used as IDictionary).
 	/// </summary>
 	public class ObservableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IDictionary<TKey, TValue> {
 		public event EventHandler<ObservableDictionaryEventHandlerArgs> ValueChanged;
@@ -96,10 +96,6 @@ namespace DevExpress.XamarinForms.Core.Internal {
 				base[key] = value;
 				ValueChanged?.Invoke(this, new ObservableDictionaryEventHandlerArgs(key));
 			}
-		}
-		public new void Add(TKey key, TValue value) {
-			base.Add(key, value);
-			ValueChanged?.Invoke(this, new ObservableDictionaryEventHandlerArgs(key));
 		}
 		public class ObservableDictionaryEventHandlerArgs : EventArgs {
 			public ObservableDictionaryEventHandlerArgs(TKey key) {

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using NCalc;
 using NCalc.Visitors;
-using DevExpress.XamarinForms.Core.Filtering.Helpers;
 
 namespace DevExpress.XamarinForms.Core.Filtering {
 	/// <summary>
@@ -52,9 +51,9 @@ namespace DevExpress.XamarinForms.Core.Filtering {
 
 		internal static CriteriaOperator From(LogicalExpression e) {
 			if(e is Identifier id)
-				return IsNull(id.Name) ? new OperandValue(null) : (CriteriaOperator)new OperandProperty(id.Name);
+				return IsNull(id.Name) ? new OperandValue(id, null) : (CriteriaOperator)new OperandProperty(id.Name);
 			if(e is ValueExpression value)
-				return new OperandValue(value.Value);
+				return new OperandValue(value, value.Value);
 			return new CriteriaNode(e);
 		}
 		internal static bool IsNull(string name) {
@@ -121,7 +120,7 @@ namespace DevExpress.XamarinForms.Core.Filtering {
 					return "(" + e.Accept(new SerializationVisitor()) + ")";
 			}
 		}
-		internal static string Literal(object value) {
+		static string Literal(object value) {
 			switch(value) {
 				case null:
 					return "null";
@@ -129,9 +128,6 @@ namespace DevExpress.XamarinForms.Core.Filtering {
 					return "'" + s.Replace("\\", "\\\\").Replace("'", "\\'") + "'";
 				case bool b:
 					return b ? "true" : "false";
-				case char _:
-				case Enum _:
-					return Literal(value.ToString());
 				case double _:
 				case float _:
 				case decimal _:
@@ -164,11 +160,11 @@ namespace DevExpress.XamarinForms.Core.Filtering {
 		public string PropertyName { get; }
 	}
 	/// <summary>
-	/// A literal; ToString gives its criteria text ('text', 12, 1.5, true, null, #2020/01/31 00:00:00#).
-	/// Enums and chars become text; other non-numeric values their invariant text.
+	/// A literal of parsed criteria; ToString gives its criteria text ('text', 12, 1.5, true, null,
+	/// #2020/01/31 00:00:00#).
 	/// </summary>
 	public class OperandValue : CriteriaOperator {
-		public OperandValue(object value) : base(CriteriaParser.ParseText(Literal(value))) {
+		internal OperandValue(LogicalExpression expression, object value) : base(expression) {
 			Value = value;
 		}
 		public object Value { get; }
@@ -185,12 +181,9 @@ namespace DevExpress.XamarinForms.Core.Filtering {
 			parameters = new OperandValue[0];
 			if(string.IsNullOrWhiteSpace(criteriaText))
 				return null;
-			LogicalExpression e = ParseText(criteriaText);
-			parameters = CriteriaOperator.Nodes(e).OfType<ValueExpression>().Select(v => new OperandValue(v.Value)).ToArray();
+			LogicalExpression e = LogicalExpressionParser.Parse(criteriaText, new LogicalExpressionParserOptions(), CultureInfo.InvariantCulture, default);
+			parameters = CriteriaOperator.Nodes(e).OfType<ValueExpression>().Select(v => new OperandValue(v, v.Value)).ToArray();
 			return CriteriaOperator.From(e);
-		}
-		internal static LogicalExpression ParseText(string text) {
-			return LogicalExpressionParser.Parse(text, new LogicalExpressionParserOptions(), CultureInfo.InvariantCulture, default);
 		}
 	}
 }
@@ -229,25 +222,19 @@ namespace DevExpress.XamarinForms.Core.Filtering.Helpers {
 	/// <summary>
 	/// Evaluates a criterion against rows with NCalc: every [Field] is read through the descriptor;
 	/// numbers compare across types, strings compare ordinally. An evaluation that fails throws from Fit
-	/// (the grid then leaves its rows unfiltered); a null criterion fits every row. The bool is not used.
+	/// (the grid then leaves its rows unfiltered). The bool is not used.
 	/// </summary>
 	public class ExpressionEvaluator {
 		readonly Expression expression;
 		object row;
 
 		public ExpressionEvaluator(EvaluatorContextDescriptor descriptor, CriteriaOperator criteria, bool b) {
-			if(descriptor == null)
-				throw new ArgumentNullException(nameof(descriptor));
-			if(criteria == null)
-				return;
 			expression = new Expression(criteria.Expression, ExpressionOptions.AllowNullParameter | ExpressionOptions.OrdinalStringComparer, null, CultureInfo.InvariantCulture);
 			expression.EvaluateParameter += (name, e) => {
 				e.Result = CriteriaOperator.IsNull(name) ? null : descriptor.GetPropertyValue(row, name);
 			};
 		}
 		public bool Fit(object row) {
-			if(expression == null)
-				return true;
 			this.row = row;
 			return expression.Evaluate() is bool result && result;
 		}

@@ -10,7 +10,6 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
-using DevExpress.Utils.Serializing.Helpers;
 using Xamarin.Forms;
 
 namespace DevExpress.Utils.Serializing {
@@ -88,7 +87,7 @@ namespace DevExpress.Utils.Serializing.Helpers {
 	/// the System.ComponentModel one; a value that cannot come back from text is not saved.
 	/// </summary>
 	public class XmlXtraSerializer {
-		const string ItemName = "Item", TypeName = "ColumnType";
+		const string ItemName = "Item";
 		readonly string name;
 		readonly OptionsLayoutBase options = new OptionsLayoutBase();
 
@@ -120,7 +119,6 @@ namespace DevExpress.Utils.Serializing.Helpers {
 		IEnumerable<(PropertyInfo Property, XtraSerializableProperty Attribute)> Properties(object obj) {
 			var layout = obj as IXtraSerializableLayoutEx;
 			return obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-				.Where(p => p.GetIndexParameters().Length == 0).GroupBy(p => p.Name).Select(g => g.First())
 				.Select(p => (p, (XtraSerializableProperty)Attribute.GetCustomAttribute(p, typeof(XtraSerializableProperty), true)))
 				.Where(x => x.Item2 != null && (layout == null || layout.AllowProperty(options, x.p.Name, -1)))
 				.OrderBy(x => x.Item2.Order).ToList();
@@ -141,16 +139,16 @@ namespace DevExpress.Utils.Serializing.Helpers {
 					if(attribute.Visibility == XtraSerializationVisibility.Content && !(value is IEnumerable))
 						Save(value, child);
 					else
-						SaveItems((IEnumerable)value, child, attribute.Visibility == XtraSerializationVisibility.Collection);
+						SaveItems((IEnumerable)value, child);
 				}
 			}
 		}
 		/// <summary>
 		/// Column and row definitions are saved as their GridLength text ("2*", "Auto", "100").
-		/// Other items save their own properties and, in a Collection, their class's short name
-		/// under ColumnType unless they save a property of that name.
+		/// Other items save their own properties (an item that must be recreated by type saves
+		/// its type name itself).
 		/// </summary>
-		void SaveItems(IEnumerable items, XElement element, bool withType) {
+		void SaveItems(IEnumerable items, XElement element) {
 			foreach(object item in items) {
 				if(item == null)
 					continue;
@@ -162,8 +160,6 @@ namespace DevExpress.Utils.Serializing.Helpers {
 					continue;
 				}
 				Save(item, child);
-				if(withType && child.Element(TypeName) == null)
-					child.AddFirst(new XElement(TypeName, item.GetType().Name));
 			}
 		}
 		#endregion

@@ -33,8 +33,11 @@ namespace NativeView {
 		/// </summary>
 		public string Picture { get; private set; } = string.Empty;
 		public VisualElement Editor { get; private set; }
+		/// <summary>
+		/// The edited row's view model the grid handed over with the open editor.
+		/// </summary>
+		public EditRowViewModel EditRow { get; private set; }
 		public bool ShouldRequestCustomCellStyle { get; private set; }
-		public bool ShowFilterIcon { get; private set; }
 		public int RebuildCount { get; private set; }
 		public int TotalSummaryPanelUpdateCount { get; private set; }
 		public int TotalSummariesUpdateCount { get; private set; }
@@ -57,7 +60,7 @@ namespace NativeView {
 			}
 			if(grid.IsTotalSummaryVisible)
 				lines.Add(string.Join(" | ", columns.Select((c, i) => string.Join(", ", provider.GetTotalSummary(i)))));
-			Picture = string.Join(Environment.NewLine, lines);
+			Picture = string.Join("\n", lines);
 		}
 		public void Rebuild(DataGridView grid) {
 			RebuildCount++;
@@ -71,7 +74,7 @@ namespace NativeView {
 		public void UpdateGridStyle(DataGridView grid) { GridStyleUpdateCount++; }
 		public void UpdateSwipeItemsAppearance(DataGridView grid) { SwipeItemsAppearanceUpdateCount++; }
 		public void UpdateShouldRequestCustomCellStyle(bool value) { ShouldRequestCustomCellStyle = value; }
-		public void UpdateShowFilterIcon(bool show) { ShowFilterIcon = show; }
+		public void UpdateShowFilterIcon(bool show) { }
 		public void UpdateShowFilterRow(bool show) { }
 		public void UpdateFilterRowHeight(double height) { }
 		public void SetFocusedRowIndex(int visibleIndex) { }
@@ -88,6 +91,7 @@ namespace NativeView {
 			var rowHandle = viewModel.CellIndex.RowHandle;
 			var value = rowHandle == DataGridView.AutoFilterRowHandle ? column.AutoFilterValue : ((ICellDataProvider)grid).GetValue(column.FieldName, rowVisibleIndex);
 			Editor = column.CreateEditableView(rowHandle, value, grid.GetActualCellStyle(column));
+			EditRow = viewModel;
 			editColumn = column;
 			editRowIndex = rowVisibleIndex;
 			return Editor != null;
@@ -104,6 +108,7 @@ namespace NativeView {
 					return false;
 			}
 			Editor = null;
+			EditRow = null;
 			editColumn = null;
 			Draw();
 			return true;

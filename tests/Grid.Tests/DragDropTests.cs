@@ -74,16 +74,6 @@ namespace Grid.Tests
         }
 
         [Fact]
-        public void MoveItemMovesThroughTheNativeViewAndCompletes()
-        {
-            var done = false;
-            grid.MoveItem(0, 2, () => done = true);
-            Assert.Equal((0, 2), view.LastMove);
-            Assert.True(done);
-            Assert.Equal("Cheese,Ham,Olive oil,Wine", Names());
-        }
-
-        [Fact]
         public void MoveItemUnderGroupingMovesTheRowsOfTheHandles()
         {
             grid.GroupColumn = grid.Columns["Country"];
@@ -91,7 +81,7 @@ namespace Grid.Tests
             grid.MoveItem(0, 1, () => done = true);
             Assert.Equal((1, 2), view.LastMove);
             Assert.True(done);
-            Assert.Contains(",Wine,Cheese,", Rows());
+            Assert.Equal("Olive oil,Ham,Wine,Cheese", Names());
         }
     }
 }

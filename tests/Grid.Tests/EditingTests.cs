@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Reflection;
 using DevExpress.XamarinForms.DataGrid;
 using DevExpress.XamarinForms.DataGrid.Internal;
 using DevExpress.XamarinForms.Editors;
@@ -46,12 +45,7 @@ namespace Grid.Tests
 
             Assert.True(Edit(view, 1, "Price", "7", false));
             Assert.Equal(42, items[1].Price);
-        }
-
-        [Fact]
-        public void ANullableColumnTakesTheUnderlyingType()
-        {
-            Assert.True(Edit(Attach(), 1, "Stock", "42"));
+            Assert.True(Edit(view, 1, "Stock", "42"));
             Assert.Equal(42, items[1].Stock);
         }
 
@@ -156,8 +150,7 @@ namespace Grid.Tests
             edit.SetText("Italy", AutoCompleteEditTextChangeReason.UserInput);
             Assert.Same(edit, args.Editor);
             Assert.Equal(AutoCompleteEditTextChangeReason.UserInput, args.Reason);
-            var model = (EditRowViewModel)typeof(DataGridView).GetField("currentEditRowViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid);
-            Assert.Equal("Italy", model.Values["Country"]);
+            Assert.Equal("Italy", view.EditRow.Values["Country"]);
         }
 
         [Fact]

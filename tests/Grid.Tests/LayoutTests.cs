@@ -30,7 +30,7 @@ namespace Grid.Tests
             Assert.Equal("Delete", grid.EndSwipeItems.Single().Caption);
             Assert.Equal(20, grid.CellStyle.FontSize);
             Assert.Equal("[Price] > 10", grid.FilterString);
-            Assert.Equal(new[] { "Product | Cost", "Olive oil | 12", "Wine | 15", "Ham | 30", " | Sum=57" }, view.Picture.Split('\n').Select(l => l.TrimEnd('\r')));
+            Assert.Equal(new[] { "Product | Cost", "Olive oil | 12", "Wine | 15", "Ham | 30", " | Sum=57" }, view.Picture.Split('\n'));
         }
 
         // Restoring into a grid that is not attached yet must not fail either.

@@ -101,12 +101,6 @@ namespace VelreRa.Tests
             Assert.Equal("0", new DeviceInfoProvider().GetVersionNumber(new OtherAppContext()));
         }
 
-        static async Task<AlertDialog> Shown()
-        {
-            for (var i = 0; i < 100 && AlertDialog.Current == null; i++) await Task.Delay(20);
-            return AlertDialog.Current ?? throw new TimeoutException("No dialog shown.");
-        }
-
         [Fact]
         public async Task ActionSheet_CompletesWithTheClickedItem()
         {
@@ -115,7 +109,8 @@ namespace VelreRa.Tests
             var task = DependencyService.Get<IExtendedActionSheetService>()
                 .DisplayActionSheet("Photo", "Cancel", () => clicked = "cancel", item => clicked = item, "Camera", "Gallery");
 
-            var dialog = await Shown();
+            // The sheet is shown before DisplayActionSheet first awaits.
+            var dialog = AlertDialog.Current;
             Assert.Equal("Photo", dialog.Title);
             Assert.Equal(new[] { "Camera", "Gallery" }, dialog.Items);
             Assert.Equal("Cancel", dialog.PositiveButtonText);
@@ -138,7 +133,7 @@ namespace VelreRa.Tests
             var task = DependencyService.Get<IExtendedActionSheetService>()
                 .DisplayActionSheet("Photo", "Cancel", () => cancelled = true, null, "Camera");
 
-            (await Shown()).ClickPositiveButton();
+            AlertDialog.Current.ClickPositiveButton();
             var reference = await task.WaitAsync(TimeSpan.FromSeconds(5));
 
             Assert.True(cancelled);
@@ -166,9 +161,9 @@ namespace VelreRa.Tests
         public async Task Location_IsTheMostAccurateFixOfTheEnabledProviders()
         {
             Start();
-            DeviceState.SetProvider("gps", true, new Location("gps") { Latitude = 40.41, Longitude = -3.70, Accuracy = 25 });
-            DeviceState.SetProvider("network", true, new Location("network") { Latitude = 40.42, Longitude = -3.71, Accuracy = 8 });
-            DeviceState.SetProvider("passive", false, new Location("passive") { Latitude = 1, Longitude = 1, Accuracy = 1 });
+            DeviceState.SetProvider("gps", true, new Location { Latitude = 40.41, Longitude = -3.70, Accuracy = 25 });
+            DeviceState.SetProvider("network", true, new Location { Latitude = 40.42, Longitude = -3.71, Accuracy = 8 });
+            DeviceState.SetProvider("passive", false, new Location { Latitude = 1, Longitude = 1, Accuracy = 1 });
             DeviceState.SetProvider("fused", true);
 
             var location = await DependencyService.Get<IGeolocationService>().GetCurrentLocationAsync();
