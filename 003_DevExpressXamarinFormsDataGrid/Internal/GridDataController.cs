@@ -14,7 +14,8 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 	/// The grid's data engine. Keeps the rows of the items source, filters them with Predicate, sorts
 	/// them ascending by the group field and then the sort fields, groups by one field and computes
 	/// summaries. Data rows get handles 0..n-1 in display order, group rows -1, -2, ...; a collapsed
-	/// group shows only its group row. After every change of rows the grid is told to redraw.
+	/// group shows only its group row. After every change of rows the grid is told to redraw; the
+	/// selected row (SelectedRow) stays selected under its new handle, or none when filtered out.
 	/// </summary>
 	public partial class GridDataController : IDataController {
 		static readonly IComparer<object> valueComparer = Comparer<object>.Create(CompareValues);
@@ -103,7 +104,10 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 				return;
 			}
 			isDirty = false;
+			var selectedRow = GetRow(SelectedRow) as Row;
 			Process();
+			if(selectedRow != null && selectedRow.RowHandle != SelectedRow)
+				grid.SelectedRowHandle = selectedRow.RowHandle;
 			grid.UpdateRowsInNative();
 		}
 		void OnRowValueChanged() {

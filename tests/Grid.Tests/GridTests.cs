@@ -79,14 +79,18 @@ namespace Grid.Tests
 
             grid.SelectedRowHandle = 2;
             Assert.Same(items[2], grid.SelectedItem);
-            grid.SelectedItem = items[1];
-            Assert.Equal(1, grid.SelectedRowHandle);
-            grid.GroupColumn = grid.Columns["Country"];
-            grid.SelectedRowHandle = 0; // Cheese again, under its new handle
-            Assert.Equal(2, changes);
+            grid.SelectedItem = items[3];
+            Assert.Equal(3, grid.SelectedRowHandle);
+            grid.ElementTap(-1, 2, DataGridElement.Header); // by Price: Wine moves to 2
+            Assert.Same(items[3], grid.GetItem(grid.SelectedRowHandle));
+            grid.GroupColumn = grid.Columns["Country"]; // France: Cheese, Wine; Wine moves to 1
+            Assert.Equal((1, items[3], 2), (grid.SelectedRowHandle, grid.GetItem(grid.SelectedRowHandle), changes));
             grid.SelectedItem = new Product();
-
             Assert.Equal((InvalidRowHandle, (object)null, 3), (grid.SelectedRowHandle, grid.SelectedItem, changes));
+            grid.SelectedItem = items[3];
+            grid.FilterString = "[Price] > 20"; // Wine filtered out
+
+            Assert.Equal((InvalidRowHandle, (object)null, 5), (grid.SelectedRowHandle, grid.SelectedItem, changes));
         }
 
         [Fact]
