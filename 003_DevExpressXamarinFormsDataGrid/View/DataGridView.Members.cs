@@ -148,8 +148,8 @@ namespace DevExpress.XamarinForms.DataGrid {
 				GridView?.Rebuild(this);
 		}
 		/// <summary>
-		/// Called after the rows change. When the change comes from the filter, the selected item
-		/// is looked up again, because the handle it had may now belong to another row.
+		/// Called after the rows change (the data controller has already moved the selected row's
+		/// handle). When the change comes from the filter, the selected item is looked up again.
 		/// </summary>
 		internal void UpdateRowsInNative() {
 			if(updateRowHandleFromFilter && IsLoaded && SelectedItem != null)
