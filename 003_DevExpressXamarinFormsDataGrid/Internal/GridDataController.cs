@@ -15,7 +15,8 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 	/// them ascending by the group field and then the sort fields, groups by one field and computes
 	/// summaries. Data rows get handles 0..n-1 in display order, group rows -1, -2, ...; a collapsed
 	/// group shows only its group row. After every change of rows the grid is told to redraw; the
-	/// selected row (SelectedRow) stays selected under its new handle, or none when filtered out.
+	/// selected item stays selected under its new handle, also when the rows are re-read, or none
+	/// when it is filtered out or removed. A new source carries no selection: the grid resets it.
 	/// </summary>
 	public partial class GridDataController : IDataController {
 		static readonly IComparer<object> valueComparer = Comparer<object>.Create(CompareValues);
@@ -46,6 +47,7 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 				dataSource = value;
 				if(dataSource is INotifyCollectionChanged newSource)
 					newSource.CollectionChanged += OnSourceCollectionChanged;
+				dataRows.Clear();
 				RefreshData();
 			}
 		}
@@ -106,8 +108,12 @@ namespace DevExpress.XamarinForms.DataGrid.Internal {
 			isDirty = false;
 			var selectedRow = GetRow(SelectedRow) as Row;
 			Process();
-			if(selectedRow != null && selectedRow.RowHandle != SelectedRow)
-				grid.SelectedRowHandle = selectedRow.RowHandle;
+			if(selectedRow != null) {
+				var row = rows.Contains(selectedRow) ? selectedRow : rows.FirstOrDefault(r => Equals(r.DataObject, selectedRow.DataObject));
+				int handle = row?.RowHandle ?? DataGridView.InvalidRowHandle;
+				if(handle != SelectedRow)
+					grid.SelectedRowHandle = handle;
+			}
 			grid.UpdateRowsInNative();
 		}
 		void OnRowValueChanged() {

@@ -27,9 +27,11 @@ namespace Grid.Tests
         {
             Assert.True(grid.CanDragRow(0));
             Assert.True(grid.CanDropRow(0, 2));
+            grid.SelectedItem = items[2];
             grid.Drop(0, 2);
             Assert.Equal("Cheese,Ham,Olive oil,Wine", Names());
             Assert.Equal("Cheese,Ham,Olive oil,Wine", Rows());
+            Assert.Equal((1, "Ham"), (grid.SelectedRowHandle, ((Product)grid.SelectedItem).Name));
             Assert.Equal(1, completed);
         }
 
