@@ -16,13 +16,13 @@ namespace Android.Net
 
     public class ConnectivityManager : Java.Lang.Object
     {
-        // A radio the host never set is there but not connected.
+        // A radio the host never set is not on the device (null), as on a Wi-Fi-only tablet.
         public NetworkInfo GetNetworkInfo(ConnectivityType type) =>
-            DeviceState.Networks.TryGetValue(type, out var n) ? n : new NetworkInfo(false, false);
+            DeviceState.Networks.TryGetValue(type, out var n) ? n : null;
 
         /// <summary>The network in use: Wi-Fi when connected, else mobile, else none (null).</summary>
         public NetworkInfo ActiveNetworkInfo =>
-            new[] { ConnectivityType.Wifi, ConnectivityType.Mobile }.Select(GetNetworkInfo).FirstOrDefault(n => n.IsConnected);
+            new[] { ConnectivityType.Wifi, ConnectivityType.Mobile }.Select(GetNetworkInfo).FirstOrDefault(n => n != null && n.IsConnected);
     }
 }
 

@@ -43,18 +43,20 @@ namespace VelreRa.Tests
         [InlineData(false, true, false, ConnectionType.Mobile)]
         [InlineData(false, true, true, ConnectionType.Mobile | ConnectionType.Roaming)]
         [InlineData(false, false, true, ConnectionType.None)]
-        public void Connectivity_FollowsTheConnectedNetworks(bool wifi, bool mobile, bool roaming, ConnectionType expected)
+        [InlineData(false, null, false, ConnectionType.None)] // no mobile radio: a Wi-Fi-only tablet
+        public void Connectivity_FollowsTheConnectedNetworks(bool wifi, bool? mobile, bool roaming, ConnectionType expected)
         {
             Start();
             DeviceState.SetNetwork(ConnectivityType.Wifi, wifi);
-            DeviceState.SetNetwork(ConnectivityType.Mobile, mobile, roaming);
+            if (mobile.HasValue)
+                DeviceState.SetNetwork(ConnectivityType.Mobile, mobile.Value, roaming);
             var service = DependencyService.Get<IConnectivityManagerService>();
 
             Assert.Equal(expected, service.GetConnectionType());
-            Assert.Equal(wifi || mobile, service.IsOnline());
+            Assert.Equal(wifi || mobile == true, service.IsOnline());
             Assert.Equal(wifi, service.IsOnWifiConnection());
-            Assert.Equal(mobile, service.IsOnMobileDataConnection());
-            Assert.Equal(mobile && roaming, service.IsRoaming());
+            Assert.Equal(mobile == true, service.IsOnMobileDataConnection());
+            Assert.Equal(mobile == true && roaming, service.IsRoaming());
         }
 
         [Theory]
@@ -169,6 +171,11 @@ namespace VelreRa.Tests
             var location = await DependencyService.Get<IGeolocationService>().GetCurrentLocationAsync();
 
             Assert.Equal(Tuple.Create(40.42, -3.71), location);
+
+            // No enabled provider has a cached fix yet: no location.
+            DeviceState.SetProvider("gps", true);
+            DeviceState.SetProvider("network", true);
+            Assert.Null(await DependencyService.Get<IGeolocationService>().GetCurrentLocationAsync());
         }
 
         [Theory]

@@ -18,7 +18,7 @@ namespace VelreRa.Droid.Services
 
             var activeNetwork = cm.GetNetworkInfo(ConnectivityType.Mobile);
 
-            var isOnline = activeNetwork.IsRoaming && activeNetwork.IsConnected;
+            var isOnline = activeNetwork != null && activeNetwork.IsRoaming && activeNetwork.IsConnected;
 
             return isOnline;
         }
@@ -33,7 +33,7 @@ namespace VelreRa.Droid.Services
 
             var activeNetwork = cm.GetNetworkInfo(ConnectivityType.Mobile);
 
-            return activeNetwork.IsConnected;
+            return activeNetwork != null && activeNetwork.IsConnected;
         }
 
         public bool IsOnWifiConnection()
@@ -42,7 +42,7 @@ namespace VelreRa.Droid.Services
 
             var activeNetwork = cm.GetNetworkInfo(ConnectivityType.Wifi);
 
-            return activeNetwork.IsConnected;
+            return activeNetwork != null && activeNetwork.IsConnected;
         }
 
         /// <summary>
@@ -74,13 +74,13 @@ namespace VelreRa.Droid.Services
             NetworkInfo mobile = cm.GetNetworkInfo(ConnectivityType.Mobile);
 
 
-            if (wifi.IsConnected)
+            if (wifi != null && wifi.IsConnected)
             {
                 connectionType = ConnectionType.Wifi;
 
                 return connectionType;
             }
-            else if (mobile.IsConnected)
+            else if (mobile != null && mobile.IsConnected)
             {
                 // The flags are combined with bitwise OR, so a roaming mobile link returns Mobile
                 // | Roaming rather than a single value.

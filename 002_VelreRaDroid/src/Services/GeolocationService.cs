@@ -33,6 +33,8 @@ namespace VelreRa.Droid.Services
             // last known fix.
             var locationProvider = locationManager.GetBestProvider(new Criteria() { Accuracy = Accuracy.Fine }, true);
             var lastKnownLocation = await GetLastKnownLocation();
+            if (lastKnownLocation == null)
+                return null;
 
             // Returns latitude first, then longitude.
             var result = new Tuple<double, double>(lastKnownLocation.Latitude, lastKnownLocation.Longitude);
