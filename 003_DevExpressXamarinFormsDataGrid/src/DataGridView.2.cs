@@ -25,7 +25,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 		/// still runs when some fields failed.
 		/// </summary>
 		internal void ApplyEditorResults(EditRowViewModel editRowViewModel) {
-			int rowHandle = editRowViewModel.DataSourceRow.RowHandle;
+			int rowHandle = editRowViewModel.CellIndex.RowHandle;
 			IDataSourceRow dataSourceRow = editRowViewModel.DataSourceRow ?? dataController.BeginEditRow(rowHandle);
 			if(dataSourceRow == null)
 				return;

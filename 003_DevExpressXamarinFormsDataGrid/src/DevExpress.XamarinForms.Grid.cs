@@ -51,6 +51,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 					UnsubscribeSwipeItemsEvents(EndSwipeItems);
 					break;
 				case "TotalSummaries":
+					// Detached first, so an item XtraSetIndex<Name>Item already subscribed holds the handler once.
 					UnsubscribeTotalSummaryItemsEvents();
 					UnsubscribeTotalSummariesEvents();
 					break;
@@ -105,9 +106,14 @@ namespace DevExpress.XamarinForms.DataGrid {
 					SubscribeSwipeItemsEvents(EndSwipeItems);
 					break;
 				case "TotalSummaries":
+					// Detached first, so an item XtraSetIndex<Name>Item already subscribed holds the handler once.
+					UnsubscribeTotalSummaryItemsEvents();
+					UpdateSummaryItemsPropertyChangedSubscriptions(new InternalCollectionChangedEventArgs(TotalSummaries, null), TotalSummaryItem_PropertyChanged);
 					SubscribeTotalSummariesEvents();
 					break;
 				case "GroupSummaries":
+					UnsubscribeGroupSummaryItemsEvents();
+					UpdateSummaryItemsPropertyChangedSubscriptions(new InternalCollectionChangedEventArgs(GroupSummaries, null), GroupSummaryItem_PropertyChanged);
 					SubscribeGroupSummariesEvents();
 					break;
 			}

@@ -47,6 +47,12 @@ namespace Grid.Tests
             Assert.Equal(42, items[1].Price);
             Assert.True(Edit(view, 1, "Stock", "42"));
             Assert.Equal(42, items[1].Stock);
+
+            // Editor results whose row is not fetched yet go to the cell index's row.
+            var results = new EditRowViewModel(grid) { CellIndex = new CellIndex(3, "Price") };
+            results.Values["Price"] = 20;
+            grid.ApplyEditorResults(results);
+            Assert.Equal(20, items[3].Price);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Linq;
 using DevExpress.XamarinForms.DataGrid;
+using DevExpress.XamarinForms.DataGrid.Internal;
 using Xamarin.Forms;
 using Xunit;
 using SwipeItem = DevExpress.XamarinForms.DataGrid.SwipeItem;
@@ -53,6 +54,19 @@ namespace Grid.Tests
             Assert.Equal(fields, string.Join(",", grid.Columns.Select(c => c.FieldName).OrderBy(f => f)));
             Assert.Equal(reused, grid.Columns.Contains(name));
             Assert.Equal(reused ? "N" : null, name.Caption);
+        }
+
+        [Fact]
+        public void ATotalSummaryThatApplyKeepsStillRefreshesTheTotals()
+        {
+            var grid = new DataGridView { RestoreCollectionsMode = RestoreCollectionsMode.Apply };
+            var view = GridHost.Attach(grid);
+            grid.TotalSummaries.Add(new GridColumnSummary { FieldName = "Price", Type = SummaryType.Max });
+
+            grid.RestoreLayoutFromXml(new DataGridView().SaveLayoutToXml());
+            ((ICellDataProvider)grid).SetValue("Price", 0, 100);
+
+            Assert.Equal(1, view.TotalSummariesUpdateCount);
         }
 
         [Fact]
