@@ -51,7 +51,6 @@ namespace DevExpress.XamarinForms.DataGrid {
 					UnsubscribeSwipeItemsEvents(EndSwipeItems);
 					break;
 				case "TotalSummaries":
-					// Detached first, so an item XtraSetIndex<Name>Item already subscribed holds the handler once.
 					UnsubscribeTotalSummaryItemsEvents();
 					UnsubscribeTotalSummariesEvents();
 					break;
