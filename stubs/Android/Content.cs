@@ -1,5 +1,5 @@
 // Stands in for Android's app model: Context and its system services, the package manager (which
-// reads 002's AndroidManifest.xml, copied next to the program), Application, Activity, Bundle,
+// reads VelreRa.Droid's AndroidManifest.xml, copied next to the program), Application, Activity, Bundle,
 // Build, AlertDialog and Xamarin.Android's ResourceIdManager.
 using System;
 using System.IO;
