@@ -129,7 +129,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 		/// setup runs.
 		/// </summary>
 		protected override void SetupEditableViewCommon(VisualElement editableView, int rowHandle) {
-			(editableView as AutoCompleteEdit).SubmitIcon = ImageSource.FromFile("grid_searchicon"); ;
+			(editableView as AutoCompleteEdit).SubmitIcon = ImageSource.FromFile("grid_searchicon");
 			base.SetupEditableViewCommon(editableView, rowHandle);
 		}
 		/// <summary>
@@ -145,7 +145,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 			(editableView as AutoCompleteEdit).ItemsSourceProvider = this.ItemsSourceProvider;
 			(editableView as AutoCompleteEdit).SubmitIconVisibility = this.SubmitIconVisibility;
 			(editableView as AutoCompleteEdit).TextChanged += OnEditorTextChanged;
-			(editableView as AutoCompleteEdit).TextChanged += (s, e) => OnValueChanged(s, EventArgs.Empty); ;
+			(editableView as AutoCompleteEdit).TextChanged += (s, e) => OnValueChanged(s, EventArgs.Empty);
 		}
 		/// <summary>
 		/// Drop-down suggestions reuse the editor's own text font and color, so the list matches
@@ -161,7 +161,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 			// In the auto-filter row, text changes go to the editor value handler rather than the
 			// editing handlers.
 			base.SetupEditableViewForAutoFilter(editableView);
-			(editableView as AutoCompleteEdit).TextChanged += (s, e) => OnEditorValueChanged(s as VisualElement); ;
+			(editableView as AutoCompleteEdit).TextChanged += (s, e) => OnEditorValueChanged(s as VisualElement);
 		}
 		#endregion CreateEditableView
 

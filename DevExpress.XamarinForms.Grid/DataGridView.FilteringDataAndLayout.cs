@@ -570,9 +570,9 @@ namespace DevExpress.XamarinForms.DataGrid {
 		/// </summary>
 		internal object XtraCreateStartSwipeItemsItem(XtraItemEventArgs e) {
 			if(RestoreCollectionsMode == RestoreCollectionsMode.Apply) {
-				XtraPropertyInfo propDisplayName = e.Item.ChildProperties["Caption"];
-				if(propDisplayName != null) {
-					String caption = propDisplayName.Value.ToString();
+				XtraPropertyInfo propCaption = e.Item.ChildProperties["Caption"];
+				if(propCaption != null) {
+					String caption = propCaption.Value.ToString();
 					SwipeItem item = StartSwipeItems.GetSwipeItemByCaption(caption);
 					if(item != null)
 						return item;
@@ -591,9 +591,9 @@ namespace DevExpress.XamarinForms.DataGrid {
 
 		internal object XtraCreateEndSwipeItemsItem(XtraItemEventArgs e) {
 			if(RestoreCollectionsMode == RestoreCollectionsMode.Apply) {
-				XtraPropertyInfo propDisplayName = e.Item.ChildProperties["Caption"];
-				if(propDisplayName != null) {
-					String caption = propDisplayName.Value.ToString();
+				XtraPropertyInfo propCaption = e.Item.ChildProperties["Caption"];
+				if(propCaption != null) {
+					String caption = propCaption.Value.ToString();
 					SwipeItem item = EndSwipeItems.GetSwipeItemByCaption(caption);
 					if(item != null)
 						return item;

@@ -10,7 +10,6 @@ using DevExpress.XamarinForms.DataGrid.Internal;
 using ICustomCellTextProvider = DevExpress.XamarinForms.DataGrid.Internal.ICustomCellTextProvider;
 using IGridDataProvider = DevExpress.XamarinForms.DataGrid.Internal.IGridDataProvider;
 using ICellDataProvider = DevExpress.XamarinForms.DataGrid.Internal.ICellDataProvider;
-using IDataController = DevExpress.XamarinForms.Core.Internal.IDataController;
 using DevExpress.Utils.Serializing;
 using DevExpress.Utils.Serializing.Helpers;
 using DevExpress.XamarinForms.Core.Internal;
@@ -638,7 +637,7 @@ namespace DevExpress.XamarinForms.DataGrid {
 		/// </summary>
 		internal void UpdateGroupSummaryValue(int rowHandle) {
 			if(!IsLocked(false))
-				GridView?.UpdateRow(VisibleIndexHelper.GetVisibleIndexByRowHandle(rowHandle, (IDataController)dataController));
+				GridView?.UpdateRow(VisibleIndexHelper.GetVisibleIndexByRowHandle(rowHandle, dataController));
 		}
 		void UpdateTotalSummaryPanel() {
 			if(IsLocked(true))

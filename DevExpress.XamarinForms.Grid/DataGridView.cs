@@ -495,10 +495,10 @@ namespace DevExpress.XamarinForms.DataGrid {
         int GetTargetValuesRowHandle(int sourceRowHandle, int targetRowHandle) {
             if(!IsGroupRow(targetRowHandle))
                 return targetRowHandle;
-            var firstChildIndex = GetChildRowHandle(targetRowHandle, 0);
-            if(sourceRowHandle < firstChildIndex)
-                return firstChildIndex;
-            return firstChildIndex - 1;
+            var firstChildRowHandle = GetChildRowHandle(targetRowHandle, 0);
+            if(sourceRowHandle < firstChildRowHandle)
+                return firstChildRowHandle;
+            return firstChildRowHandle - 1;
         }
         Dictionary<GridColumn, object> GetSortColumnValues(int rowHandle) {
             // Returns null when there is neither sorting nor grouping. SetSortColumnValues treats
