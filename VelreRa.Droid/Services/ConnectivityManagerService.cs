@@ -16,11 +16,11 @@ namespace VelreRa.Droid.Services
             var cm = (ConnectivityManager)Forms.Context.GetSystemService(Android.Content.Context.ConnectivityService);
 
 
-            var activeNetwork = cm.GetNetworkInfo(ConnectivityType.Mobile);
+            var mobileNetwork = cm.GetNetworkInfo(ConnectivityType.Mobile);
 
-            var isOnline = activeNetwork != null && activeNetwork.IsRoaming && activeNetwork.IsConnected;
+            var isRoaming = mobileNetwork != null && mobileNetwork.IsRoaming && mobileNetwork.IsConnected;
 
-            return isOnline;
+            return isRoaming;
         }
 
         /// <summary>
@@ -31,18 +31,18 @@ namespace VelreRa.Droid.Services
         {
             var cm = (ConnectivityManager)Forms.Context.GetSystemService(Android.Content.Context.ConnectivityService);
 
-            var activeNetwork = cm.GetNetworkInfo(ConnectivityType.Mobile);
+            var mobileNetwork = cm.GetNetworkInfo(ConnectivityType.Mobile);
 
-            return activeNetwork != null && activeNetwork.IsConnected;
+            return mobileNetwork != null && mobileNetwork.IsConnected;
         }
 
         public bool IsOnWifiConnection()
         {
             var cm = (ConnectivityManager)Forms.Context.GetSystemService(Android.Content.Context.ConnectivityService);
 
-            var activeNetwork = cm.GetNetworkInfo(ConnectivityType.Wifi);
+            var wifiNetwork = cm.GetNetworkInfo(ConnectivityType.Wifi);
 
-            return activeNetwork != null && activeNetwork.IsConnected;
+            return wifiNetwork != null && wifiNetwork.IsConnected;
         }
 
         /// <summary>

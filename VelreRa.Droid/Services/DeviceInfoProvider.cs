@@ -60,8 +60,8 @@ namespace VelreRa.Droid.Services
             var version = "0";
             try
             {
-                var name = context.PackageManager.GetPackageInfo(context.PackageName, 0); 
-                version = name.VersionName;
+                var info = context.PackageManager.GetPackageInfo(context.PackageName, 0); 
+                version = info.VersionName;
             }
             catch { }
             return version;

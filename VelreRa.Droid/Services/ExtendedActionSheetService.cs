@@ -8,11 +8,6 @@ using VelreRa.Models;
 
 namespace VelreRa.Droid.Services
 {
-    using System;
-    using System.Threading.Tasks;
-    using Android.App;
-    using Models;
-
     /// <summary>
     /// Servicio para manejar dialogos de acciones en forma de lista.
     ///
