@@ -119,9 +119,9 @@ namespace DevExpress.Utils.Serializing.Helpers {
 		IEnumerable<(PropertyInfo Property, XtraSerializableProperty Attribute)> Properties(object obj) {
 			var layout = obj as IXtraSerializableLayoutEx;
 			return obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-				.Select(p => (p, (XtraSerializableProperty)Attribute.GetCustomAttribute(p, typeof(XtraSerializableProperty), true)))
-				.Where(x => x.Item2 != null && (layout == null || layout.AllowProperty(options, x.p.Name, -1)))
-				.OrderBy(x => x.Item2.Order).ToList();
+				.Select(p => (Property: p, Attribute: (XtraSerializableProperty)Attribute.GetCustomAttribute(p, typeof(XtraSerializableProperty), true)))
+				.Where(x => x.Attribute != null && (layout == null || layout.AllowProperty(options, x.Property.Name, -1)))
+				.OrderBy(x => x.Attribute.Order).ToList();
 		}
 
 		#region Save
